@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIDeleteDataButton : MonoBehaviour
+{
+	public void Delete()
+	{
+		PlayerPrefs.DeleteAll();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class iOSAchievementService : AchievementService
+{	
+	public iOSAchievementService() : base()
+	{
+		
+	}
+}

@@ -1,0 +1,83 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class GoblinkWardrobe : MonoBehaviour {
+
+	public Transform tunic;
+	public Transform pauldronLeft;
+	public Transform pauldronRight;
+	public Transform helmetStud;
+	public Transform weapon;
+	public Transform hornLeft;
+	public Transform hornRight;
+	public GameObject vNeck;
+
+	private int _weaponIndex;
+	private int _tunicIndex;
+	private int _pauldronLeftIndex;
+	private int _pauldronRightIndex;
+	private int _helmetStudIndex;
+	private int _hornLeftIndex;
+	private int _hornRightIndex;
+
+	public void ChangeHelmetStud()
+	{
+		_helmetStudIndex = (_helmetStudIndex + 1) % helmetStud.childCount;
+		for(int i = 0; i < helmetStud.childCount; i++)
+		{
+			helmetStud.GetChild(i).gameObject.SetActive(i == _helmetStudIndex);
+		}
+	}
+
+	public void ChangeHorns()
+	{
+		_hornLeftIndex = (_hornLeftIndex + 1) % hornLeft.childCount;
+		_hornRightIndex = (_hornRightIndex + 1) % hornRight.childCount;
+		for(int i = 0; i < hornLeft.childCount; i++)
+		{
+			hornLeft.GetChild(i).gameObject.SetActive(i == _hornLeftIndex);
+		}
+		for(int j = 0; j < hornRight.childCount; j++)
+		{
+			hornRight.GetChild(j).gameObject.SetActive(j == _hornRightIndex);
+		}
+	}
+
+	public void ChangePauldrons()
+	{
+		_pauldronLeftIndex = (_pauldronLeftIndex + 1) % pauldronLeft.childCount;
+		_pauldronRightIndex = (_pauldronRightIndex + 1) % pauldronRight.childCount;
+		for(int i = 0; i < pauldronLeft.childCount; i++)
+		{
+			pauldronLeft.GetChild(i).gameObject.SetActive(i == _pauldronLeftIndex);
+		}
+		for(int j = 0; j < pauldronRight.childCount; j++)
+		{
+			pauldronRight.GetChild(j).gameObject.SetActive(j == _pauldronRightIndex);
+		}
+	}
+
+	public void ChangeTunic()
+	{
+		_tunicIndex = (_tunicIndex + 1) % tunic.childCount;
+		for(int i = 0; i < tunic.childCount; i++)
+		{
+			tunic.GetChild(i).gameObject.SetActive(i == _tunicIndex);
+		}
+	}
+
+	public void ChangeWeapon()
+	{
+		_weaponIndex = (_weaponIndex + 1) % weapon.childCount;
+		for(int i = 0; i < weapon.childCount; i++)
+		{
+			weapon.GetChild(i).gameObject.SetActive(i == _weaponIndex);
+		}
+	}
+
+	public void ToggleVNeck()
+	{
+		vNeck.SetActive(!vNeck.activeInHierarchy);
+	}
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyOnStoreBuild : MonoBehaviour 
+{
+    private void Awake()
+    {
+        Destroy(gameObject);
+    }
+}

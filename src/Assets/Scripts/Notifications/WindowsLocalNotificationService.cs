@@ -1,0 +1,7 @@
+public class WindowsLocalNotificationService : LocalNotificationService
+{
+	public WindowsLocalNotificationService() : base()
+	{
+
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class iOSLocalNotificationService : LocalNotificationService
+{	
+	public iOSLocalNotificationService() : base()
+	{
+		
+	}
+
+}

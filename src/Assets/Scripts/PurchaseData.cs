@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class PurchaseData
+{
+	public bool fullGameUnlocked = true;
+
+	public bool fullDrawnBelowUnlocked;
+}

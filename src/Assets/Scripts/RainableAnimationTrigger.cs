@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class RainableAnimationTrigger : Rainable
+{
+	public string trigger = "Trigger";
+
+	public override void OnRain()
+	{
+		base.OnRain();
+		Animator componentInChildren = GetComponentInChildren<Animator>();
+		componentInChildren.SetTrigger(trigger);
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class WindowsSharingService : SharingService
+{
+
+	public WindowsSharingService() : base()
+	{
+	
+	}
+}

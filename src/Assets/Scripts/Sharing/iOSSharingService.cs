@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class iOSSharingService : SharingService
+{
+	public iOSSharingService() : base()
+	{
+		
+	}
+}

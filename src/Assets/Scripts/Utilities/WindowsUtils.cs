@@ -1,0 +1,7 @@
+public static class WindowsUtils
+{
+	public static bool IsWindowsPhone()
+	{
+		return false;
+	}
+}

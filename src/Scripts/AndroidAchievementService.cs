@@ -1,0 +1,2 @@
+public class AndroidAchievementService : AchievementService {
+}
