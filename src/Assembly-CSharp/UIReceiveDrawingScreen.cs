@@ -85,7 +85,7 @@ public class UIReceiveDrawingScreen : MonoBehaviour {
         short savedIndex = SaveGameManager.instance.SaveDrawingToFirstAvailable(_drawing);
         if (!SaveGameManager.instance.saveData.sketchbookCollected)
         {
-            if (_drawing.type == DrawingData.DrawingType.STICKMAN && !_secretDrawing)
+            if (_drawing.type == DrawingType.Stickman && !_secretDrawing)
                 SaveGameManager.instance.saveData.sketchbookCollected = true;
             else
             {
@@ -100,7 +100,7 @@ public class UIReceiveDrawingScreen : MonoBehaviour {
         {
             if (UISketchbook.instance)
             {
-                if (!SaveGameManager.instance.saveData.sketchbookTutorialShown && _drawing.type == DrawingData.DrawingType.STICKMAN)
+                if (!SaveGameManager.instance.saveData.sketchbookTutorialShown && _drawing.type == DrawingType.Stickman)
                 {
                     SaveGameManager.instance.saveData.selectedStickman = savedIndex;
                     SaveGameManager.instance.saveData.selectedSketchbookTab = _drawing.type;

@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class HttpClient {
 
-	public string baseUrl = "http://drawings.example/api/";
+	public string baseUrl => Environment.GetEnvironmentVariable("EPIC2_DRAWING_SERVER") ?? "http://drawings.example/api/";
 
 	JsonSerializer _serializer = new JsonSerializer();
 

@@ -11,3 +11,14 @@ public class AssetBundleInfo
 
 	public string url;
 }
+
+namespace Epic2AssetBundleManager
+{
+	public static class AssetBundleManager
+	{
+		public static T Load<T>(string path) where T : UnityEngine.Object
+		{
+			return UnityEngine.Resources.Load<T>(path);
+		}
+	}
+}

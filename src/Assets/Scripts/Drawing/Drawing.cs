@@ -289,7 +289,7 @@ public class Drawing : MonoBehaviour {
             Line currentLine = lines[i];
             for (int j = i + 1; j < lines.Count; j++) {
                 Line otherLine = lines[j];
-                if (DrawingUtilities.Intesects2d(currentLine, otherLine, ignoreApproximateEndPointIntersections: true)) {
+                if (DrawingUtilities.Intesects2d(currentLine, otherLine, useZ: true)) {
                     if (intersectingLines[j].Count > 0) {
                         // add all listed instersections to this line
                         intersectingLines[i].AddRange(intersectingLines[j]);

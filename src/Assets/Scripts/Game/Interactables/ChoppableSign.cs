@@ -23,7 +23,7 @@ public class ChoppableSign : InteractableDestructable
 	{
 		this._anim.SetBool("IsDead", true);
 		base.OnDeath();
-		if (this._lastToolInteracted == Constants.ToolType.Pickaxe)
+		if (this._lastToolInteracted == ToolType.Pickaxe)
 		{
 			this._anim.SetTrigger("Fall");
 			this._hitWithPickaxe = true;

@@ -21,7 +21,7 @@ public class ChoppableWallSpike : InteractableDestructable
 	{
 		this._anim.SetBool("IsDead", true);
 		base.OnDeath();
-		if (this._lastToolInteracted == Constants.ToolType.Pickaxe)
+		if (this._lastToolInteracted == ToolType.Pickaxe)
 		{
 			this._anim.SetTrigger("Fall");
 		}

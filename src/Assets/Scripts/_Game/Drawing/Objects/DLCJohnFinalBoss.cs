@@ -201,7 +201,7 @@ public class DLCFinalBoss : InteractableObject
 
         var evilClone = Instantiate(stickmanClonePrefab);
         evilClone.aware = false;
-        evilClone.maxHealth = evilClone.health = 6;
+        evilClone.health = evilClone.maxHealth = 6;
 
         switch (_clonesSpawned)
         {

@@ -1,0 +1,8 @@
+public enum FXType
+{
+	Alert,
+	Bite,
+	Claw,
+	Hit,
+	Slash
+}

@@ -1,0 +1,5 @@
+public enum Facing
+{
+	Left,
+	Right
+}

@@ -1,0 +1,13 @@
+public enum GraphicsLevel
+{
+	Low,
+	Med,
+	High
+}
+
+public enum QualityLevel
+{
+	Simple,
+	Normal,
+	Beautiful
+}

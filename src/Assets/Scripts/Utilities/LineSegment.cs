@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LineSegment
+{
+	public Vector3 point1;
+	public Vector3 point2;
+}

@@ -1,0 +1,7 @@
+public enum LiquidType
+{
+	Ink,
+	Lava,
+	Water,
+	Combined
+}

@@ -1,0 +1,7 @@
+public enum Scenes
+{
+	StartUp,
+	TitleScreen,
+	LoadingScreen,
+	Game
+}

@@ -1,0 +1,12 @@
+public enum HorizontalAlignment
+{
+	Center,
+	Left,
+	Right
+}
+
+public enum SpeechBubbleTextEffect
+{
+	None,
+	Shake
+}

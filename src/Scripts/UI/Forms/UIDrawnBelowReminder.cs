@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class UIDrawnBelowReminder : UITitleScreenDropDown
+{
+	public void DrawnBelow()
+	{
+		Hide();
+		TitleScreenManager.instance.DrawnBelowButton();
+	}
+}

@@ -1,0 +1,5 @@
+public class BeadInfo
+{
+	public bool active;
+	public CollectibleType type;
+}

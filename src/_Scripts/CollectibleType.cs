@@ -1,0 +1,6 @@
+public enum CollectibleType
+{
+	ColorBuddy,
+	HeartPiece,
+	PuzzlePiece
+}

@@ -1,0 +1,7 @@
+public enum ControlPanelTarget
+{
+	None,
+	Lever1,
+	Button,
+	Lever2
+}

@@ -1,0 +1,8 @@
+public enum StewIngredient
+{
+	Water,
+	Coal,
+	Carrot,
+	Salt,
+	Flavor
+}

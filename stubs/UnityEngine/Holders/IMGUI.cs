@@ -1,0 +1,36 @@
+// Stand-in for UnityEngine's immediate-mode GUI and GUIText: nothing is drawn and no button is ever pressed.
+namespace UnityEngine
+{
+	public class GUIContent
+	{
+		public string text, tooltip;
+		public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
+	}
+
+	public sealed class GUILayoutOption { }
+
+	public static class GUI
+	{
+		public delegate void WindowFunction(int id);
+		public static Color contentColor { get; set; } = Color.white;
+		public static void DragWindow(Rect position) { }
+	}
+
+	public static class GUILayout
+	{
+		public static bool Button(GUIContent content, params GUILayoutOption[] options) => false;
+		public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => value;
+		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => screenRect;
+		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
+		public static void EndScrollView() { }
+		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void EndHorizontal() { }
+		public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption();
+	}
+
+	public class GUIText : Behaviour
+	{
+		public string text { get; set; }
+	}
+}

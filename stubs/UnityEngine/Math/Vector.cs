@@ -1,0 +1,87 @@
+// Stand-in for UnityEngine's Vector2, Vector3 and Vector4: real vector math, Unity's approximate ==, "(x.x, y.y, z.z)" strings.
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Vector2
+	{
+		public float x, y;
+		public Vector2(float x, float y) { this.x = x; this.y = y; }
+		public static Vector2 zero => new Vector2(0, 0);
+		public float sqrMagnitude => x * x + y * y;
+		public static float SqrMagnitude(Vector2 v) => v.sqrMagnitude;
+		public static float Distance(Vector2 a, Vector2 b) => (float)System.Math.Sqrt((a - b).sqrMagnitude);
+		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
+		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
+		public override bool Equals(object o) => o is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
+	}
+
+	public struct Vector3
+	{
+		public float x, y, z;
+		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
+		public static Vector3 zero => new Vector3(0, 0, 0);
+		public static Vector3 one => new Vector3(1, 1, 1);
+		public static Vector3 up => new Vector3(0, 1, 0);
+		public static Vector3 down => new Vector3(0, -1, 0);
+		public static Vector3 left => new Vector3(-1, 0, 0);
+		public static Vector3 right => new Vector3(1, 0, 0);
+		public static Vector3 forward => new Vector3(0, 0, 1);
+		public static Vector3 back => new Vector3(0, 0, -1);
+		public float sqrMagnitude => x * x + y * y + z * z;
+		public float magnitude => (float)System.Math.Sqrt(sqrMagnitude);
+		public Vector3 normalized => Normalize(this);
+		public void Normalize() { this = Normalize(this); }
+		public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > 1E-05f ? v / m : zero; }
+		public static float SqrMagnitude(Vector3 v) => v.sqrMagnitude;
+		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
+		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
+		{
+			Vector3 d = target - current;
+			float m = d.magnitude;
+			return m <= maxDelta || m == 0f ? target : current + d / m * maxDelta;
+		}
+		public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			float la = a.magnitude, lb = b.magnitude;
+			if (la < 1E-05f || lb < 1E-05f) return Lerp(a, b, t);
+			Vector3 da = a / la, db = b / lb;
+			float angle = (float)System.Math.Acos(Mathf.Clamp(Dot(da, db), -1f, 1f)) * Mathf.Rad2Deg;
+			if (angle < 1E-03f) return Lerp(a, b, t);
+			Vector3 axis = Cross(da, db);
+			if (axis.sqrMagnitude < 1E-10f) axis = Cross(da, System.Math.Abs(da.x) < 0.9f ? right : up);
+			return Quaternion.AngleAxis(angle * t, axis) * da * (la + (lb - la) * t);
+		}
+		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
+		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
+		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
+		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+		public override bool Equals(object o) => o is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
+		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
+	}
+
+	public struct Vector4
+	{
+		public float x, y, z, w;
+		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0);
+		public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test gets a fresh engine world and its own persistentDataPath; the game's plain singletons keep their object but reload from it.
+public abstract class GameTest : IDisposable
+{
+	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "epic2-tests", Guid.NewGuid().ToString("N"));
+
+	protected GameTest()
+	{
+		Headless.Reset(dataPath);
+		Time.timeScale = 1f;
+	}
+
+	public virtual void Dispose()
+	{
+		Headless.Reset();
+		try { Directory.Delete(dataPath, true); } catch (IOException) { }
+	}
+
+	// A scene object built the way a scene holds it: fields set before Awake runs.
+	protected static T Make<T>(string name = null, Action<T> setup = null) where T : Component
+	{
+		T made = null;
+		Headless.Build(() =>
+		{
+			made = new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+			setup?.Invoke(made);
+		});
+		return made;
+	}
+}
