@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal TextAsset(byte[] bytes) { data = bytes; }
 		public string text => Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
 		public byte[] bytes => data;
+		public override string ToString() => text;
 	}
 
 	public static class Resources

@@ -55,7 +55,6 @@ public class ToolDrawing: CanvasDrawing, ITool
 	{
 		base.Complete();
 		FindHandle();
-		toolPower = SetPower();
 
 		float colorTotal = 0f;
 		Dictionary<EpicColor,float> colorFinder = new Dictionary<EpicColor, float>();
@@ -80,6 +79,7 @@ public class ToolDrawing: CanvasDrawing, ITool
 		{
 			masterTool = (name == "Master " + toolType.ToString());
 		}
+		toolPower = SetPower();
 
 	}
 	public void SetHand(Hand newHand, Transform handTransform)
