@@ -6,7 +6,7 @@ static class Program
 {
 	static int Main(string[] args)
 	{
-		int frames = args.Length > 0 ? int.Parse(args[0]) : 600;
+		if (args.Length == 0 || !int.TryParse(args[0], out int frames)) frames = 600;
 		StartScenes.Register();
 		Headless.LoadScene("StartUp");
 		Headless.Step(frames);

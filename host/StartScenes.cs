@@ -8,6 +8,26 @@ public static class StartScenes
 		Headless.RegisterScene("StartUp", StartUp, (int)Scenes.StartUp);
 		Headless.RegisterScene("TitleScreen", TitleScreen, (int)Scenes.TitleScreen);
 		Headless.RegisterScene("LoadingScreen", LoadingScreen, (int)Scenes.LoadingScreen);
+		Headless.Build(Prefabs);
+	}
+
+	// What the game loads from Resources by path: the frame that distorts a drawing as it animates (title stickman and friend).
+	static void Prefabs()
+	{
+		var frame = new GameObject("Distortion");
+		frame.AddComponent<Animator>();
+		var d = frame.AddComponent<Distortion>();
+		d.TL = Corner(frame, "TL", -2f, 3f); d.TR = Corner(frame, "TR", 2f, 3f);
+		d.BL = Corner(frame, "BL", -2f, -3f); d.BR = Corner(frame, "BR", 2f, -3f);
+		Headless.RegisterAsset("Prefabs/Distortion", Headless.MakePrefab(frame));
+	}
+
+	static Transform Corner(GameObject frame, string name, float x, float y)
+	{
+		var t = new GameObject(name).transform;
+		t.SetParent(frame.transform, false);
+		t.localPosition = new Vector3(x, y, 0f);
+		return t;
 	}
 
 	// The first scene: the services' start-up, the DLC manager and the loading screen that moves on to the title screen.
@@ -58,6 +78,10 @@ public static class StartScenes
 	public static void TitleScreen()
 	{
 		MainCamera();
+		var music = Add<MusicController>("MusicController");
+		var track = Add<AudioSource>("Calm", music.transform);
+		track.clip = Clip("title_music");
+		track.playOnAwake = true;
 		var ui = new GameObject("UI Root").transform;
 		var sounds = Add<UISoundController>("UISoundController", ui);
 		sounds.menuShowSound = Clip("menu_show");

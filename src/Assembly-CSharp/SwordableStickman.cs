@@ -43,5 +43,6 @@ public class SwordableStickman : InteractableObject
 		stickman.rigidbody.AddForce(force, ForceMode.Impulse);
 		
 		base.OnInteraction();
+		enableInteraction = !stickman.isDead;
 	}
 }

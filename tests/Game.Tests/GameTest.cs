@@ -13,7 +13,7 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Headless.Reset(dataPath);
-		Time.timeScale = 1f;
+		SceneLoader.levelName = "";
 	}
 
 	public virtual void Dispose()

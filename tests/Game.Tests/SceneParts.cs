@@ -298,4 +298,58 @@ public static class SceneParts
 			default: return Drawing(DrawingType.Pickaxe, name, EpicColors.Brown, new[] { 0f, -3f, 0f, 2f }, new[] { -2f, 1.5f, 0f, 2.5f, 2f, 1.5f });
 		}
 	}
+
+	// An NPC of `type` at `position` as levels hold one: kinematic rigidbody, capsule, speech bubble, and a speech trigger.
+	public static NPC Npc(StickmanType type, Vector3 position)
+	{
+		NPC npc = null;
+		Headless.Build(() =>
+		{
+			var go = new GameObject(type.ToString());
+			go.transform.position = position;
+			go.AddComponent<Rigidbody>().isKinematic = true;
+			go.AddComponent<CapsuleCollider>();
+			npc = go.AddComponent<NPC>();
+			npc.stickmanType = type;
+			npc.speechBubble = Bubble(go);
+			var talk = Child<SphereCollider>(go, "SpeechTrigger");
+			talk.isTrigger = true;
+			talk.radius = 6f;
+			npc.speechTrigger = talk.gameObject.AddComponent<SpeechTrigger>();
+		});
+		return npc;
+	}
+
+	// The level's ground: a 100-unit box tagged "Terrain" on the Terrain layer, its top at y = 0 (what a click walks to).
+	public static BoxCollider Ground()
+	{
+		BoxCollider ground = null;
+		Headless.Build(() =>
+		{
+			ground = new GameObject("Terrain") { tag = "Terrain", layer = LayerConstants.Terrain }.AddComponent<BoxCollider>();
+			ground.transform.position = new Vector3(0f, -0.5f, 0f);
+			ground.size = new Vector3(100f, 1f, 100f);
+		});
+		return ground;
+	}
+
+	// FXManager with its five effect prefabs (each an FXObject over a sprite); sword hits on creatures show its slash.
+	public static FXManager Fx()
+	{
+		FXManager fx = null;
+		Headless.Build(() =>
+		{
+			fx = new GameObject("FXManager").AddComponent<FXManager>();
+			Transform Prefab(FXType type)
+			{
+				var go = new GameObject(type.ToString());
+				go.AddComponent<FXObject>().fxType = type;
+				Child<SpriteRenderer>(go, "Sprite");
+				return Headless.MakePrefab(go).transform;
+			}
+			fx.alert = Prefab(FXType.Alert); fx.bite = Prefab(FXType.Bite); fx.claw = Prefab(FXType.Claw);
+			fx.hit = Prefab(FXType.Hit); fx.slash = Prefab(FXType.Slash);
+		});
+		return fx;
+	}
 }

@@ -76,7 +76,7 @@ namespace UnityEngine
 		static void Write(LogType type, object message, string stackTrace = "")
 		{
 			string text = message?.ToString() ?? "Null";
-			Headless.Log.Add(type + ": " + text);
+			lock (Headless.Log) Headless.Log.Add(type + ": " + text);
 			if (Headless.EchoLog) Console.WriteLine(type + ": " + text);
 			Application.RaiseLog(text, stackTrace ?? "", type);
 		}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's textures: sizes kept, Texture2D keeps its pixels and encodes them as a real PNG.
+// Stand-in for UnityEngine's textures: sizes kept, Texture2D keeps its pixels and encodes them as a real PNG; a RenderTexture keeps pixels too (what its camera would render), which ReadPixels copies.
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -16,10 +16,10 @@ namespace UnityEngine
 		public TextureWrapMode wrapMode { get; set; }
 	}
 
-	public class RenderTexture : Texture
+	public class RenderTexture : Texture2D
 	{
 		internal RenderTexture() { }
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+		public RenderTexture(int width, int height, int depth) : base(width, height) { }
 		public static RenderTexture active { get; set; }
 		public bool Create() => true;
 		public void Release() { }
@@ -49,7 +49,14 @@ namespace UnityEngine
 		}
 		public Color GetPixel(int x, int y) => width > 0 && height > 0 ? Pixels[Index(x, y)] : default(Color);
 		public void SetPixel(int x, int y, Color color) { if (width > 0 && height > 0) Pixels[Index(x, y)] = color; }
-		public void ReadPixels(Rect source, int destX, int destY) { }
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			var from = RenderTexture.active;
+			if (from == null) return;
+			for (int y = 0; y < (int)source.height && destY + y < height; y++)
+				for (int x = 0; x < (int)source.width && destX + x < width; x++)
+					SetPixel(destX + x, destY + y, from.GetPixel((int)source.x + x, (int)source.y + y));
+		}
 		public void Apply() { }
 
 		public void LoadRawTextureData(byte[] data)

@@ -78,6 +78,7 @@ namespace Newtonsoft.Json {
                 data.Add("sharingExplained", save.sharingExplained);
                 data.Add("hasShared", save.hasShared);
                 data.Add("sketchbookCollected", save.sketchbookCollected);
+                data.Add("sketchbookTutorialShown", save.sketchbookTutorialShown);
                 data.Add("friendSaved", save.friendSaved);
                 data.Add("evilDefeated", save.evilDefeated);
                 data.Add("collectionsComplete", save.collectionsComplete);
@@ -360,6 +361,7 @@ namespace Newtonsoft.Json {
                 sharingExplained = SafeGetBool(dictionary, "sharingExplained"),
                 hasShared = SafeGetBool(dictionary, "hasShared"),
                 sketchbookCollected = SafeGetBool(dictionary, "sketchbookCollected"),
+                sketchbookTutorialShown = SafeGetBool(dictionary, "sketchbookTutorialShown"),
                 soundVolume = SafeGetFloat(dictionary, "soundVolume"),
                 timesOpened = SafeGetInt(dictionary, "timesOpened"),
                 lastCheckedForAchievements = SafeGetDate(dictionary, "lastCheckedForAchievements"),
