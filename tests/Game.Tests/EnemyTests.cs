@@ -53,19 +53,6 @@ public class EnemyTests : GameTest
 	}
 
 	// FXManager with its five effect prefabs (each an FXObject over a sprite).
-	static void Fx() => Headless.Build(() =>
-	{
-		var fx = new GameObject("FXManager").AddComponent<FXManager>();
-		Transform Prefab(FXType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<FXObject>().fxType = type;
-			SceneParts.Child<SpriteRenderer>(go, "Sprite");
-			return Headless.MakePrefab(go).transform;
-		}
-		fx.alert = Prefab(FXType.Alert); fx.bite = Prefab(FXType.Bite); fx.claw = Prefab(FXType.Claw);
-		fx.hit = Prefab(FXType.Hit); fx.slash = Prefab(FXType.Slash);
-	});
 
 	static FXObject Shown(FXType type) => System.Array.Find(Object.FindObjectsOfType<FXObject>(), f => f.fxType == type && f.transform.GetChild(0).gameObject.activeSelf);
 
@@ -143,7 +130,7 @@ public class EnemyTests : GameTest
 	public void J37_a_rat_in_range_chases_lunges_and_bites_the_player()
 	{
 		var player = SceneParts.Level();
-		Fx();
+		SceneParts.Fx();
 		Headless.StepSeconds(1f);
 		GameObject lunge = null;
 		var rat = Foe<EnemyRat>(new Vector3(10f, 0f, 0f), 12f, 4f, 1f, r =>
@@ -175,7 +162,7 @@ public class EnemyTests : GameTest
 	{
 		var player = SceneParts.Level();
 		SceneParts.Tool(DrawingType.Sword);
-		Fx();
+		SceneParts.Fx();
 		var killed = Heard("rat");
 		EnemyRat Rat(float x, float health, bool treeRat) => Foe<EnemyRat>(new Vector3(x, 0f, 0f), 0f, 0f, 0f, r =>
 		{
@@ -266,7 +253,7 @@ public class EnemyTests : GameTest
 	public void J39_a_bat_that_sights_the_player_shows_an_alert_charges_and_dives_into_a_bite()
 	{
 		var player = SceneParts.Level();
-		Fx();
+		SceneParts.Fx();
 		Headless.StepSeconds(1f);
 		var bat = Bat(new Vector3(14f, 0f, 0f));
 		Headless.Step();
@@ -577,7 +564,7 @@ public class EnemyTests : GameTest
 	{
 		var player = SceneParts.Level();
 		SceneParts.Tool(DrawingType.Sword);
-		Fx();
+		SceneParts.Fx();
 		IceCube();
 		var blob = Blob(new Vector3(6f, 0f, 0f));
 		blob.health = 1f;
@@ -902,7 +889,7 @@ public class EnemyTests : GameTest
 	{
 		var player = SceneParts.Level();
 		SceneParts.Tool(DrawingType.Sword);
-		Fx();
+		SceneParts.Fx();
 		Bush<BushlingGood>(new Vector3(-3f, 0f, 8f));
 		var evil = Evil(new Vector3(3f, 0f, 8f), 1.5f, false);
 		Swordable(evil.gameObject);

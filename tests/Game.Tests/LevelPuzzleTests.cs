@@ -37,16 +37,6 @@ public class LevelPuzzleTests : GameTest
 
 	static TextAsset Secret(string name) => new TextAsset(JsonConvert.SerializeObject(StickmanData(name)));
 
-	// A villager as levels hold one (SceneParts.Npc) with its picture per mood, which completes its drawing.
-	static NPC Folk(StickmanType type, Vector3 at)
-	{
-		var npc = Npc(type, at);
-		npc.variantMaterials = new Material[4];
-		for (int i = 0; i < 4; i++)
-			npc.variantMaterials[i] = new Material(Shader.Find("Unlit/Transparent")) { name = type + "_" + (StickmanVariant)i, mainTexture = new Texture2D(64, 128) };
-		return npc;
-	}
-
 	static GameObject Thing(string name, Vector3 at = default(Vector3))
 	{
 		var go = new GameObject(name);
@@ -280,12 +270,12 @@ public class LevelPuzzleTests : GameTest
 		Managers();
 		Camera();
 		var player = Player();
-		scientist = Folk(StickmanType.Scientist, new Vector3(-80f, 0f, 0f));
-		chef = Folk(StickmanType.Chef, new Vector3(-60f, 0f, 0f));
-		miner = Folk(StickmanType.Miner, new Vector3(-40f, 0f, 0f));
-		farmer = Folk(StickmanType.Farmer, new Vector3(40f, 0f, 0f));
+		scientist = Npc(StickmanType.Scientist, new Vector3(-80f, 0f, 0f));
+		chef = Npc(StickmanType.Chef, new Vector3(-60f, 0f, 0f));
+		miner = Npc(StickmanType.Miner, new Vector3(-40f, 0f, 0f));
+		farmer = Npc(StickmanType.Farmer, new Vector3(40f, 0f, 0f));
 		farmer.tag = "Farmer";
-		fisherman = Folk(StickmanType.Fisherman, new Vector3(80f, 0f, 0f));
+		fisherman = Npc(StickmanType.Fisherman, new Vector3(80f, 0f, 0f));
 		for (int i = 0; i < rats; i++) Rat(new Vector3(-30f, 0f, 30f + i * 10f));
 		Headless.Build(() =>
 		{
@@ -474,7 +464,7 @@ public class LevelPuzzleTests : GameTest
 		Camera();
 		var player = Player();
 		Ground();
-		scientistL2 = Folk(StickmanType.Scientist, new Vector3(4f, 0f, 0f));
+		scientistL2 = Npc(StickmanType.Scientist, new Vector3(4f, 0f, 0f));
 		var x = new[] { 12f, 20f, -12f, -20f };
 		var choppable = new ChoppableRock[4];
 		for (int i = 0; i < 4; i++) choppable[i] = Interactable<ChoppableRock>(new Vector3(x[i], 0f, 0f), PickaxeOnly);
@@ -591,7 +581,7 @@ public class LevelPuzzleTests : GameTest
 		Managers();
 		Camera();
 		var player = Player();
-		var miner = Folk(StickmanType.Miner, new Vector3(30f, 0f, 0f));
+		var miner = Npc(StickmanType.Miner, new Vector3(30f, 0f, 0f));
 		var wall = Interactable<InteractableMiner>(new Vector3(40f, 0f, 0f), PickaxeOnly);
 		SpeechBubbleAnimation wish = null;
 		Headless.Build(() =>
@@ -637,7 +627,7 @@ public class LevelPuzzleTests : GameTest
 		Managers();
 		Camera();
 		Player();
-		var miner = Folk(StickmanType.Miner, new Vector3(30f, 0f, 0f));
+		var miner = Npc(StickmanType.Miner, new Vector3(30f, 0f, 0f));
 		var wall = Interactable<InteractableMiner>(new Vector3(40f, 0f, 0f), PickaxeOnly);
 		Headless.Build(() =>
 		{
@@ -847,11 +837,11 @@ public class LevelPuzzleTests : GameTest
 		Managers();
 		Camera();
 		Player();
-		chef = Folk(StickmanType.Chef, new Vector3(-40f, 0f, 0f));
-		miner = Folk(StickmanType.Miner, new Vector3(-20f, 0f, 30f));
-		farmer = Folk(StickmanType.Farmer, new Vector3(20f, 0f, 30f));
-		fisherman = Folk(StickmanType.Fisherman, new Vector3(40f, 0f, 0f));
-		scientist = Folk(StickmanType.Scientist, new Vector3(0f, 0f, 50f));
+		chef = Npc(StickmanType.Chef, new Vector3(-40f, 0f, 0f));
+		miner = Npc(StickmanType.Miner, new Vector3(-20f, 0f, 30f));
+		farmer = Npc(StickmanType.Farmer, new Vector3(20f, 0f, 30f));
+		fisherman = Npc(StickmanType.Fisherman, new Vector3(40f, 0f, 0f));
+		scientist = Npc(StickmanType.Scientist, new Vector3(0f, 0f, 50f));
 		scientist.tag = "Scientist";
 		var coalRock = Interactable<InteractableMiner>(new Vector3(-30f, 0f, 40f), PickaxeOnly);
 		Headless.Build(() =>
@@ -1024,7 +1014,7 @@ public class LevelPuzzleTests : GameTest
 		Managers();
 		Camera();
 		Player();
-		fisherman = Folk(StickmanType.Fisherman, new Vector3(30f, 0f, 10f));
+		fisherman = Npc(StickmanType.Fisherman, new Vector3(30f, 0f, 10f));
 		var lakeRock = Interactable<LakeRock>(new Vector3(-20f, 0f, 0f), PickaxeOnly);
 		var pondRock = Interactable<PondRock>(new Vector3(-30f, 0f, 0f), PickaxeOnly);
 		PondFish fish = null;
@@ -1106,7 +1096,7 @@ public class LevelPuzzleTests : GameTest
 		Managers();
 		Camera();
 		Player();
-		var folk = new[] { Folk(StickmanType.Miner, new Vector3(-30f, 0f, 0f)), Folk(StickmanType.Chef, new Vector3(-34f, 0f, 0f)) };
+		var folk = new[] { Npc(StickmanType.Miner, new Vector3(-30f, 0f, 0f)), Npc(StickmanType.Chef, new Vector3(-34f, 0f, 0f)) };
 		Level7TownsPeopleController town = null;
 		Headless.Build(() =>
 		{
@@ -1255,7 +1245,7 @@ public class LevelPuzzleTests : GameTest
 		Camera();
 		var player = Player();
 		Ground();
-		var folk = new[] { Folk(StickmanType.Farmer, new Vector3(-20f, 0f, 10f)), Folk(StickmanType.Chef, new Vector3(20f, 0f, 10f)) };
+		var folk = new[] { Npc(StickmanType.Farmer, new Vector3(-20f, 0f, 10f)), Npc(StickmanType.Chef, new Vector3(20f, 0f, 10f)) };
 		Level8PuzzleController level8 = null;
 		EnemyPiranha piranha = null;
 		Headless.Build(() =>
@@ -1319,7 +1309,7 @@ public class LevelPuzzleTests : GameTest
 		Managers();
 		Camera();
 		Player();
-		var folk = new[] { Folk(StickmanType.Miner, new Vector3(-20f, 0f, 0f)), Folk(StickmanType.Chef, new Vector3(20f, 0f, 0f)) };
+		var folk = new[] { Npc(StickmanType.Miner, new Vector3(-20f, 0f, 0f)), Npc(StickmanType.Chef, new Vector3(20f, 0f, 0f)) };
 		DragonAttackAssigner assigner = null;
 		DragonPuzzleController puzzle = null;
 		DragonFollower follower = null;

@@ -311,6 +311,9 @@ public static class SceneParts
 			go.AddComponent<CapsuleCollider>();
 			npc = go.AddComponent<NPC>();
 			npc.stickmanType = type;
+			npc.variantMaterials = new Material[4];
+			for (int i = 0; i < 4; i++)
+				npc.variantMaterials[i] = new Material(Shader.Find("Unlit/Transparent")) { name = type + "_" + (StickmanVariant)i, mainTexture = new Texture2D(64, 128) };
 			npc.speechBubble = Bubble(go);
 			var talk = Child<SphereCollider>(go, "SpeechTrigger");
 			talk.isTrigger = true;
