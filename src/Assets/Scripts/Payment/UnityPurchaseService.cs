@@ -76,7 +76,7 @@ public class UnityPurchaseService : PurchaseService, IStoreListener
 					SaveGameManager.instance.SavePurchaseData();
 
 					if (TitleScreenManager.instance)
-						TitleScreenManager.instance.RefreshUI();
+						TitleScreenManager.instance.StartCoroutine(TitleScreenManager.instance.RefreshUI());
 				}
 			}
 		}
