@@ -5,7 +5,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test gets a fresh engine world and its own persistentDataPath; the game's plain singletons keep their object but reload from it.
+// Each test gets a fresh engine world, its own persistentDataPath and the game's statics as a new process has them;
+// the game's plain singletons keep their object but reload from that path.
 public abstract class GameTest : IDisposable
 {
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "epic2-tests", Guid.NewGuid().ToString("N"));
@@ -14,6 +15,7 @@ public abstract class GameTest : IDisposable
 	{
 		Headless.Reset(dataPath);
 		SceneLoader.levelName = "";
+		LevelManager.justUnlocked = false;
 	}
 
 	public virtual void Dispose()

@@ -8,13 +8,6 @@ using Xunit;
 // J13 pause, J14 death menu, J15 chapter complete, J16 final reward: the in-game menus over SceneParts' HUD.
 public class MenusInGameTests : GameTest
 {
-	// SceneLoader keeps the level asked for until a loading screen takes it, and none runs here: later tests start clean.
-	public override void Dispose()
-	{
-		SceneLoader.levelName = "";
-		base.Dispose();
-	}
-
 	static GameScreen Level(System.Action<SaveData> saved = null)
 	{
 		SceneParts.Level(true, saved);
