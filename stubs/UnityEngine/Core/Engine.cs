@@ -23,7 +23,7 @@ namespace UnityEngine
 		internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly List<PendingLoad> loads = new List<PendingLoad>(), asyncLoads = new List<PendingLoad>();
-		static readonly Dictionary<string, MethodInfo[]> methodCache = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
 		static int deferDepth;
 		static bool inFrame;
 		static float fixedAccumulator;
@@ -130,7 +130,7 @@ namespace UnityEngine
 		// Messages, found by name on the script's class or its bases, with one argument or none, as Unity does.
 		static MethodInfo[] Methods(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + "." + name;
+			var key = (type, name);
 			if (methodCache.TryGetValue(key, out var found)) return found;
 			found = new MethodInfo[0];
 			for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
