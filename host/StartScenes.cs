@@ -12,14 +12,17 @@ public static class StartScenes
 	}
 
 	// What the game loads from Resources by path: the frame that distorts a drawing as it animates (title stickman and friend).
-	static void Prefabs()
+	static void Prefabs() => Headless.RegisterAsset("Prefabs/Distortion", DrawingFrame());
+
+	// The drawing frame prefab the game loads by path: a Distortion with its animator and its four corners.
+	public static GameObject DrawingFrame()
 	{
 		var frame = new GameObject("Distortion");
 		frame.AddComponent<Animator>();
 		var d = frame.AddComponent<Distortion>();
 		d.TL = Corner(frame, "TL", -2f, 3f); d.TR = Corner(frame, "TR", 2f, 3f);
 		d.BL = Corner(frame, "BL", -2f, -3f); d.BR = Corner(frame, "BR", 2f, -3f);
-		Headless.RegisterAsset("Prefabs/Distortion", Headless.MakePrefab(frame));
+		return Headless.MakePrefab(frame);
 	}
 
 	static Transform Corner(GameObject frame, string name, float x, float y)

@@ -7,19 +7,6 @@ public class BossTests : GameTest
 	static SaveData Save => SaveGameManager.instance.saveData;
 	static List<string> Completed => SaveGameManager.instance.drawnBelowData.completedPuzzles;
 
-	// The level's MusicController in place of Managers()' plain one, a looping track per MusicQueue (Calm playing); Volume is what plays.
-	static void Music()
-	{
-		Object.DestroyImmediate(MusicController.instance.gameObject);
-		Headless.Build(() =>
-		{
-			var go = new GameObject("MusicController");
-			foreach (MusicQueue q in System.Enum.GetValues(typeof(MusicQueue)))
-				SceneParts.Child<AudioSource>(go, q.ToString()).playOnAwake = q == MusicQueue.Calm;
-			go.AddComponent<MusicController>();
-		});
-	}
-
 	static void StepUntil(System.Func<bool> done, float seconds)
 	{
 		for (int i = 0; i < seconds * 60 && !done(); i++) Headless.Step();
@@ -36,7 +23,7 @@ public class BossTests : GameTest
 			Headless.LoadScene(room);
 		}
 		SceneParts.Managers();
-		Music();
+		SceneParts.Music();
 		SceneParts.Camera();
 		var player = SceneParts.Player();
 		if (hud) SceneParts.Hud();

@@ -68,17 +68,10 @@ public class EnemyTests : GameTest
 		for (int i = 0; i < seconds * 60 && !done(); i++) Headless.Step();
 	}
 
-	// The level's MusicController in place of the plain one, with its looping tracks Calm (playing from the start), Combat, Special1, Special2.
+	// The level's music (SceneParts.Music), settled on Calm.
 	static void Music()
 	{
-		Object.DestroyImmediate(MusicController.instance.gameObject);
-		Headless.Build(() =>
-		{
-			var music = new GameObject("MusicController");
-			foreach (var queue in new[] { MusicQueue.Calm, MusicQueue.Combat, MusicQueue.Special1, MusicQueue.Special2 })
-				SceneParts.Child<AudioSource>(music, queue.ToString()).playOnAwake = queue == MusicQueue.Calm;
-			music.AddComponent<MusicController>();
-		});
+		SceneParts.Music();
 		Headless.StepSeconds(2.5f);
 	}
 

@@ -40,14 +40,7 @@ public static class SceneParts
 		Headless.Build(() =>
 		{
 			foreach (string path in new[] { "Prefabs/Distortion", "Prefabs/ToolDistortion" })
-			{
-				var frame = new GameObject("Distortion");
-				frame.AddComponent<Animator>();
-				var d = frame.AddComponent<Distortion>();
-				d.TL = Corner(frame, "TL", -2f, 3f); d.TR = Corner(frame, "TR", 2f, 3f);
-				d.BL = Corner(frame, "BL", -2f, -3f); d.BR = Corner(frame, "BR", 2f, -3f);
-				Headless.RegisterAsset(path, Headless.MakePrefab(frame));
-			}
+				Headless.RegisterAsset(path, StartScenes.DrawingFrame());
 			var shadow = new GameObject("StickmanShadow");
 			shadow.AddComponent<MeshRenderer>();
 			Headless.RegisterAsset("Prefabs/StickmanShadow", Headless.MakePrefab(shadow));
@@ -61,14 +54,6 @@ public static class SceneParts
 			new GameObject("UISoundController").AddComponent<UISoundController>();
 			new GameObject("WalkTarget").AddComponent<WalkTarget>();
 		});
-	}
-
-	static Transform Corner(GameObject frame, string name, float x, float y)
-	{
-		var t = new GameObject(name).transform;
-		t.SetParent(frame.transform, false);
-		t.localPosition = new Vector3(x, y, 0f);
-		return t;
 	}
 
 	// The player at `position`, with its capsule, rigidbody (kinematic: the stand-in has no ground to stand on), speech
@@ -354,5 +339,18 @@ public static class SceneParts
 			fx.hit = Prefab(FXType.Hit); fx.slash = Prefab(FXType.Slash);
 		});
 		return fx;
+	}
+
+	// The level's MusicController in place of Managers()' plain one, a looping track per MusicQueue (Calm playing).
+	public static void Music()
+	{
+		Object.DestroyImmediate(MusicController.instance.gameObject);
+		Headless.Build(() =>
+		{
+			var go = new GameObject("MusicController");
+			foreach (MusicQueue q in System.Enum.GetValues(typeof(MusicQueue)))
+				Child<AudioSource>(go, q.ToString()).playOnAwake = q == MusicQueue.Calm;
+			go.AddComponent<MusicController>();
+		});
 	}
 }
