@@ -11,8 +11,20 @@ public static class StartScenes
 		Headless.Build(Prefabs);
 	}
 
-	// What the game loads from Resources by path: the frame that distorts a drawing as it animates (title stickman and friend).
-	static void Prefabs() => Headless.RegisterAsset("Prefabs/Distortion", DrawingFrame());
+	// What the game loads from Resources by path: the frame that distorts a drawing as it animates (title stickman and friend),
+	// the heart a creature drops and the stickman's shadow.
+	public static void Prefabs()
+	{
+		Headless.RegisterAsset("Prefabs/Distortion", DrawingFrame());
+		var heart = new GameObject("HeartCollect");
+		heart.AddComponent<Rigidbody>();
+		heart.AddComponent<SphereCollider>().isTrigger = true;
+		heart.AddComponent<HeartCollect>();
+		Headless.RegisterAsset("Prefabs/HeartCollect", Headless.MakePrefab(heart));
+		var shadow = new GameObject("StickmanShadow");
+		shadow.AddComponent<MeshRenderer>();
+		Headless.RegisterAsset("Prefabs/StickmanShadow", Headless.MakePrefab(shadow));
+	}
 
 	// The drawing frame prefab the game loads by path: a Distortion with its animator and its four corners.
 	public static GameObject DrawingFrame()
@@ -133,7 +145,9 @@ public static class StartScenes
 		var s = settings.transform;
 		Tween<TweenPosition>(settings.gameObject, settings, "TweenFinished");
 		settings.sfxSlider = Add<UISlider>("SfxSlider", s);
+		settings.sfxSlider.onChange.Add(new EventDelegate(settings, "UpdateSoundVolume"));
 		settings.musicSlider = Add<UISlider>("MusicSlider", s);
+		settings.musicSlider.onChange.Add(new EventDelegate(settings, "UpdateMusicVolume"));
 		settings.graphicsLabel = Add<UILabel>("GraphicsLabel", s);
 		settings.graphicsLeft = Button("GraphicsLeft", s, settings, "DecreaseGraphicsSetting").gameObject;
 		settings.graphicsRight = Button("GraphicsRight", s, settings, "IncreaseGraphicsSetting").gameObject;

@@ -16,13 +16,29 @@ namespace DeltaDNA.MiniJSON
 	{
 		public static object Deserialize(string json)
 		{
-			if (string.IsNullOrEmpty(json)) return null;
+			if (string.IsNullOrEmpty(json) || !Closed(json)) return null;
 			try
 			{
 				using (var reader = JsonReaderWriterFactory.CreateJsonReader(Encoding.UTF8.GetBytes(json), XmlDictionaryReaderQuotas.Max))
 					return Read(XElement.Load(reader));
 			}
 			catch (Exception) { return null; }
+		}
+
+		// The framework's reader lets the text end inside an object; MiniJSON reads that as malformed.
+		static bool Closed(string json)
+		{
+			int depth = 0;
+			bool inString = false;
+			for (int i = 0; i < json.Length; i++)
+			{
+				char c = json[i];
+				if (inString) { if (c == '\\') i++; else if (c == '"') inString = false; }
+				else if (c == '"') inString = true;
+				else if (c == '{' || c == '[') depth++;
+				else if ((c == '}' || c == ']') && --depth == 0) return true;
+			}
+			return depth == 0;
 		}
 
 		static object Read(XElement e)

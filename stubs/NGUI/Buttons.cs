@@ -28,22 +28,32 @@ public class UIButtonColor : UIWidgetContainer
 
 public class UIButton : UIButtonColor
 {
+	public static UIButton current;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	public void OnClick()
 	{
-		if (isEnabled) EventDelegate.Execute(onClick);
+		if (!isEnabled) return;
+		current = this;
+		EventDelegate.Execute(onClick);
+		current = null;
 	}
 }
 
 public class UIProgressBar : UIWidgetContainer
 {
 	float mValue = 1f;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	public float value
 	{
 		get { return mValue; }
-		set { mValue = Mathf.Clamp01(value); }
+		set
+		{
+			if (mValue == Mathf.Clamp01(value)) return;
+			mValue = Mathf.Clamp01(value);
+			EventDelegate.Execute(onChange);
+		}
 	}
 
 	public void ForceUpdate() { }

@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET as the game uses it: callbacks, cloud files in a folder, achievements, DLC not installed, no friends.
+// Stand-in for Steamworks.NET as the game uses it: callbacks, cloud files in a folder, achievements, DLC not installed, no friends unless a test gives them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -122,10 +122,16 @@ namespace Steamworks
 	{
 		// Overlay and invite calls, e.g. "ActivateGameOverlayToStore 0 k_EOverlayToStoreFlag_AddToCartAndShow".
 		public static readonly List<string> Calls = new List<string>();
-		public static int GetFriendCount(EFriendFlags iFriendFlags) => 0;
-		public static CSteamID GetFriendByIndex(int iFriend, EFriendFlags iFriendFlags) => default(CSteamID);
-		public static string GetFriendPersonaName(CSteamID steamIDFriend) => string.Empty;
-		public static int GetSmallFriendAvatar(CSteamID steamIDFriend) => 0;
+		static readonly List<KeyValuePair<CSteamID, string>> friends = new List<KeyValuePair<CSteamID, string>>();
+
+		// Test hook: only a test's own call gives the user a friend; each has a blank avatar.
+		public static void AddFriend(ulong id, string name) => friends.Add(new KeyValuePair<CSteamID, string>(new CSteamID { m_SteamID = id }, name));
+		internal static void Reset() { Calls.Clear(); friends.Clear(); }
+
+		public static int GetFriendCount(EFriendFlags iFriendFlags) => friends.Count;
+		public static CSteamID GetFriendByIndex(int iFriend, EFriendFlags iFriendFlags) => friends[iFriend].Key;
+		public static string GetFriendPersonaName(CSteamID steamIDFriend) => friends.FirstOrDefault(f => f.Key.m_SteamID == steamIDFriend.m_SteamID).Value ?? string.Empty;
+		public static int GetSmallFriendAvatar(CSteamID steamIDFriend) => friends.Any(f => f.Key.m_SteamID == steamIDFriend.m_SteamID) ? SteamUtils.BlankAvatar : 0;
 		public static void ActivateGameOverlayToStore(AppId_t nAppID, EOverlayToStoreFlag eFlag) => Calls.Add("ActivateGameOverlayToStore " + nAppID + " " + eFlag);
 		public static bool InviteUserToGame(CSteamID steamIDFriend, string pchConnectString)
 		{
@@ -136,7 +142,19 @@ namespace Steamworks
 
 	public static class SteamUtils
 	{
-		public static bool GetImageSize(int iImage, out uint pnWidth, out uint pnHeight) { pnWidth = pnHeight = 0; return false; }
-		public static bool GetImageRGBA(int iImage, byte[] pubDest, int nDestBufferSize) => false;
+		internal const int BlankAvatar = 1;
+		const uint AvatarSize = 32;
+
+		public static bool GetImageSize(int iImage, out uint pnWidth, out uint pnHeight)
+		{
+			pnWidth = pnHeight = iImage == BlankAvatar ? AvatarSize : 0;
+			return iImage == BlankAvatar;
+		}
+		public static bool GetImageRGBA(int iImage, byte[] pubDest, int nDestBufferSize)
+		{
+			if (iImage != BlankAvatar || nDestBufferSize < AvatarSize * AvatarSize * 4) return false;
+			Array.Clear(pubDest, 0, nDestBufferSize);
+			return true;
+		}
 	}
 }

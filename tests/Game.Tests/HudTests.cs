@@ -46,11 +46,13 @@ public class HudTests : GameTest
 	[Fact]
 	public void J12_time_slows_to_a_third_while_a_pencil_drawing_is_drawn_and_runs_again_after()
 	{
-		var screen = Level();
+		var screen = Level(save => { save.collectedPencils.AddRange(new[] { DrawingType.Leaf, DrawingType.Sword }); save.sketchbookCollected = true; });
+		SaveGameManager.instance.SaveDrawing(SceneParts.ToolData(DrawingType.Sword), 0);
 		screen.ShowGameUI();
 		Headless.Step();
 
-		DrawingManager.instance.DrawingForNewPencil(DrawingType.Leaf);
+		screen.transform.Find("PencilBar/Leaf").SendMessage("OnClick");
+		Assert.IsType<LeafDrawing>(DrawingManager.instance.currentDrawing);
 		Headless.StepSeconds(0.3f);
 		float easing = Time.timeScale;
 		Headless.StepSeconds(1.5f);
@@ -66,6 +68,9 @@ public class HudTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(Shown(screen, "DrawBar"));
 		Assert.Equal(3, Hearts(screen).Length);
+
+		screen.transform.Find("InventoryBar/Sword").SendMessage("OnClick");
+		Assert.IsType<SwordDrawing>(Player.instance.activeTool);
 	}
 
 	[Fact]

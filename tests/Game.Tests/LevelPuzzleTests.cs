@@ -97,6 +97,13 @@ public class LevelPuzzleTests : GameTest
 			intro.bookTarget = Thing("Book", new Vector3(30f, 0f, 10f));
 			intro.friendPencil = pencil;
 			intro.easterEgg = Secret("Derp");
+			// the canvas the stickman and the friend are drawn on, and the camera looking at it
+			var eye = Thing("CanvasCamera", new Vector3(0f, 100f, -10f));
+			eye.tag = "CanvasCamera";
+			eye.AddComponent<Camera>();
+			var canvas = Thing("Canvas", new Vector3(0f, 100f, 0f));
+			canvas.AddComponent<BoxCollider>().size = new Vector3(10f, 10f, 0.1f);
+			canvas.AddComponent<DrawCanvas>();
 		});
 		return player;
 	}
@@ -108,6 +115,19 @@ public class LevelPuzzleTests : GameTest
 		var drawing = (CanvasDrawing)DrawingManager.instance.currentDrawing;
 		drawing.LoadDrawing(StickmanData(name), true);
 		DrawingManager.instance.CompleteCurrentDrawing();
+	}
+
+	// One stroke of the pointer through world points as `eye` sees them, one frame a point, then released.
+	static void Stroke(Camera eye, params Vector3[] points)
+	{
+		foreach (var p in points)
+		{
+			Headless.MousePosition = eye.WorldToScreenPoint(p);
+			Headless.PressMouse();
+			Headless.Step();
+		}
+		Headless.ReleaseMouse();
+		Headless.Step();
 	}
 
 	[Fact]
@@ -186,8 +206,12 @@ public class LevelPuzzleTests : GameTest
 		Scene("IntroFriendJumpCutscene", Do("friend", "jump"), Do("toggleactive", "inkwell"), Do("player", "jump2"), Do("toggleactive", "papershreds"));
 		Headless.Step();
 		NameStickman("ANN");
-		SavedFriend();
-		DrawingManager.instance.TrySetEvilFriend(friend);
+		DrawingManager.instance.DrawingForNewPencil(DrawingType.Friend);
+		Headless.Step();
+		var eye = GameObject.Find("CanvasCamera").GetComponent<Camera>();
+		Stroke(eye, new Vector3(0f, 102f, 0f), new Vector3(1f, 103f, 0f), new Vector3(0f, 104f, 0f), new Vector3(-1f, 103f, 0f), new Vector3(0f, 102f, 0f));
+		Stroke(eye, new Vector3(0f, 102f, 0f), new Vector3(0f, 99f, 0f), new Vector3(-1f, 97f, 0f));
+		DrawingManager.instance.CompleteCurrentDrawing();
 		Headless.Step(8);
 
 		Assert.Equal(5f, friend.rigidbody.velocity.x, 3);
@@ -209,12 +233,18 @@ public class LevelPuzzleTests : GameTest
 	MeshRenderer ground;
 	TreeBehavior tree, farmerTrunk;
 
-	// A dead tree as levels hold it: DeadTree on the body, its trunk (TreeBehavior, animator, audio) and hidden glow patch.
+	// A dead tree as levels hold it: DeadTree on the body (tag TreeBody), its trunk (TreeBehavior, animator, audio, a box 8 high
+	// and 4 wide on the Trees layer) and hidden glow patch.
 	static TreeBehavior Tree(Vector3 at)
 	{
 		var body = Thing("DeadTree", at);
+		body.tag = "TreeBody";
 		body.AddComponent<DeadTree>();
 		var trunk = Child<TreeBehavior>(body, "Tree");
+		trunk.gameObject.layer = LayerConstants.Trees;
+		var box = trunk.gameObject.AddComponent<BoxCollider>();
+		box.center = new Vector3(0f, 4f, 0f);
+		box.size = new Vector3(4f, 8f, 1f);
 		trunk.gameObject.AddComponent<Animator>();
 		trunk.gameObject.AddComponent<AudioSource>();
 		trunk.glowComponent = Child<TreeGlow>(body, "Glow");
@@ -228,6 +258,16 @@ public class LevelPuzzleTests : GameTest
 		trunk.leavesOnTrunk = true;
 		trunk.leafLength = length;
 		trunk.CheckForGlow();
+	}
+
+	// Leaves drawn with the leaf pencil on a trunk: up its middle, then round its crown.
+	static void DrawLeaves(TreeBehavior trunk)
+	{
+		DrawingManager.instance.DrawingForNewPencil(DrawingType.Leaf);
+		Headless.Step();
+		var at = trunk.transform.position + new Vector3(0f, 3f, -0.5f);
+		Stroke(MainCamera.instance.camera, at, at + new Vector3(0f, 1f, 0f), at + new Vector3(1.5f, 1f, 0f), at + new Vector3(0f, 2.5f, 0f), at + new Vector3(-1.5f, 1f, 0f), at + new Vector3(0f, 1f, 0f));
+		DrawingManager.instance.CompleteCurrentDrawing();
 	}
 
 	// A creature as its prefab holds it (EnemyTests build the full ones): kinematic body, box, animated sprite; a rat's
@@ -316,7 +356,7 @@ public class LevelPuzzleTests : GameTest
 		Assert.Equal(Evil, MainCamera.instance.camera.backgroundColor);
 		Assert.Equal(Evil, ground.material.color);
 
-		Leaves(tree);
+		DrawLeaves(tree);
 		Color half = Color.Lerp(Evil, Good, 0.5f);
 		Assert.Equal(half, MainCamera.instance.camera.backgroundColor);
 		Assert.Equal(half, ground.material.color);
@@ -324,11 +364,14 @@ public class LevelPuzzleTests : GameTest
 		Assert.Null(Said(chef));
 		Assert.False(receive.visible);
 
-		Leaves(farmerTrunk);
+		DrawLeaves(farmerTrunk);
 		Assert.Equal(Good, MainCamera.instance.camera.backgroundColor);
+		Headless.Step(3);
 		Assert.True(receive.visible);
 		Assert.Equal("ADD TREEHUGGER TO YOUR SKETCHBOOK", receive.confirmLabel.text);
-		receive.Decline();
+		receive.Confirm();
+		Assert.Contains("TreeHugger", SaveGameManager.instance.saveData.collectedSecretStickmen);
+		receive.ClosePresketchbookUI();
 		Headless.StepSeconds(2.5f);
 		Assert.True(MainCamera.instance.inCutscene);
 		Assert.True(Object.FindObjectOfType<WateringCan>().GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("WateringCan_Pour"));

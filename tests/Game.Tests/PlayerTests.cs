@@ -179,7 +179,7 @@ public class PlayerTests : GameTest
 		Assert.Empty(Headless.Exceptions);
 	}
 
-	// What a creature's scene holds besides it: the hit effects and the heart a creature may drop.
+	// What a creature's scene holds besides it: the hit effects and the ice cube a frozen creature sits in.
 	static void CreatureScene()
 	{
 		Headless.Build(() =>
@@ -193,11 +193,6 @@ public class PlayerTests : GameTest
 				return Headless.MakePrefab(o.gameObject).transform;
 			}
 			fx.alert = Fx(FXType.Alert); fx.bite = Fx(FXType.Bite); fx.claw = Fx(FXType.Claw); fx.hit = Fx(FXType.Hit); fx.slash = Fx(FXType.Slash);
-			var heart = new GameObject("HeartCollect");
-			heart.AddComponent<Rigidbody>();
-			heart.AddComponent<SphereCollider>().isTrigger = true;
-			heart.AddComponent<HeartCollect>();
-			Headless.RegisterAsset("Prefabs/HeartCollect", Headless.MakePrefab(heart));
 			var ice = new GameObject("IceCube");
 			ice.AddComponent<Animator>();
 			DrawingManager.instance.iceCubeObject = Headless.MakePrefab(ice);

@@ -34,16 +34,13 @@ public static class SceneParts
 
 	// What every level runs on: Startup and DLCManager (carried over from the StartUp scene; Startup reloads the save from
 	// this test's persistentDataPath), Messenger, DrawingManager, MusicController, CutsceneController, UISoundController,
-	// WalkTarget, and the prefabs the game loads by path (drawing frames, the stickman's shadow).
+	// WalkTarget, and the prefabs the game loads by path (the start's, and the tool's drawing frame).
 	public static void Managers()
 	{
 		Headless.Build(() =>
 		{
-			foreach (string path in new[] { "Prefabs/Distortion", "Prefabs/ToolDistortion" })
-				Headless.RegisterAsset(path, StartScenes.DrawingFrame());
-			var shadow = new GameObject("StickmanShadow");
-			shadow.AddComponent<MeshRenderer>();
-			Headless.RegisterAsset("Prefabs/StickmanShadow", Headless.MakePrefab(shadow));
+			StartScenes.Prefabs();
+			Headless.RegisterAsset("Prefabs/ToolDistortion", StartScenes.DrawingFrame());
 
 			new GameObject("Startup").AddComponent<Startup>();
 			new GameObject("DLCManager").AddComponent<DLCManager>();
@@ -186,10 +183,10 @@ public static class SceneParts
 			var hearts = Child<UIHeartBar>(hud, "HeartBar");
 			hearts.hearts = new UISprite[10];
 			for (int i = 0; i < 10; i++) hearts.hearts[i] = Child<UISprite>(hearts.gameObject, "Heart" + i);
-			var pencils = Tween(hud, "PencilBar").gameObject;
-			pencils.AddComponent<UIPencilBar>().pencils = Buttons(pencils, "Leaf", "Wire", "Ice", "Rain", "Egg");
+			var pencils = Tween(hud, "PencilBar").gameObject.AddComponent<UIPencilBar>();
+			pencils.pencils = Buttons(pencils, "PencilPressed", "Leaf", "Wire", "Ice", "Rain", "Egg");
 			var inventory = Child<UIInventoryBar>(hud, "InventoryBar");
-			inventory.items = Buttons(inventory.gameObject, "Pickaxe", "Sword", "Key");
+			inventory.items = Buttons(inventory, "ItemPressed", "Pickaxe", "Sword", "Key");
 			var drawBar = Tween(hud, "DrawBar").gameObject;
 			drawBar.AddComponent<UIDrawBar>();
 			Child<UILabel>(drawBar, "Label");
@@ -232,10 +229,16 @@ public static class SceneParts
 		return tween;
 	}
 
-	static GameObject[] Buttons(GameObject parent, params string[] names)
+	// Buttons named after a DrawingType, each pressing `bar`'s `pressed` method.
+	static GameObject[] Buttons(MonoBehaviour bar, string pressed, params string[] names)
 	{
 		var buttons = new GameObject[names.Length];
-		for (int i = 0; i < names.Length; i++) buttons[i] = Child<UIButton>(parent, names[i]).gameObject;
+		for (int i = 0; i < names.Length; i++)
+		{
+			var button = Child<UIButton>(bar.gameObject, names[i]);
+			button.onClick.Add(new EventDelegate(bar, pressed));
+			buttons[i] = button.gameObject;
+		}
 		return buttons;
 	}
 

@@ -57,7 +57,7 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void J04_corrupt_saved_json_loads_as_fresh_data()
 	{
-		FileService.instance.Write(SaveGameManager.saveDataKey, "{\"levelsUnlocked\":5,\"timesOpened\":");
+		FileService.instance.Write(SaveGameManager.saveDataKey, "{\"levelsUnlocked\":5,\"timesOpened\":7,");
 		FileService.instance.Write(SaveGameManager.drawingSaveDataKey, "not json");
 		Save.LoadFromPlayerPrefs();
 
@@ -109,7 +109,7 @@ public class ServicesTests : GameTest
 		AnalyticsService.instance.TrackLevelCompleted();
 
 		Assert.Equal(2, Event("gameStarted")["userDrawings"]);
-		Assert.Equal("TitleScreen", Event("missionStarted")["missionID"]);
+		Assert.Equal("TitleScreen", Assert.Single(Analytics.Events, e => e.Key == "missionStarted").Value["missionID"]);
 		Assert.Equal("shareDrawing", Event("share")["action"]);
 		Assert.Equal("Sword", Event("share")["drawingType"]);
 		Assert.Equal("TitleScreen", Event("missionCompleted")["missionID"]);
@@ -119,8 +119,6 @@ public class ServicesTests : GameTest
 	// A level's quality manager with its terrain and fog, an FPS counter, and the camera following the player.
 	static QualityManager Quality(GraphicsLevel saved)
 	{
-		foreach (string name in new[] { "CanyonShaderSimple", "CanyonShader", "CanyonShaderBeautiful", "FogShaderSimple", "FogShader" })
-			Headless.RegisterAsset("Shaders/" + name, Shader.Find(name));
 		FileService.instance.Write(SaveGameManager.saveDataKey, JsonConvert.SerializeObject(new SaveData { graphicsLevel = saved }));
 		SceneParts.Managers();
 		SceneParts.Camera();
@@ -185,5 +183,17 @@ public class ServicesTests : GameTest
 		console.enabled = false;
 		Debug.Log("unheard");
 		Assert.Equal(3, console.logs.Count);
+
+		// Its buttons, pressed on the next frame: a button not on screen does nothing.
+		console.enabled = true;
+		foreach (var label in new[] { "Close", "Clear", "Open Console" }) { Headless.PressGUI(label); Headless.Step(); }
+		Assert.True((bool)shown.GetValue(console));
+		Assert.Equal(3, console.logs.Count);
+		Headless.PressGUI("Collapse"); Headless.Step();
+		Assert.True((bool)typeof(global::Console).GetField("_collapse", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(console));
+		Headless.PressGUI("Clear"); Headless.Step();
+		Assert.Empty(console.logs);
+		Headless.PressGUI("Close"); Headless.Step();
+		Assert.False((bool)shown.GetValue(console));
 	}
 }

@@ -109,6 +109,13 @@ public class SketchbookTests : GameTest
 				share.content = Child<VerticalLayoutGroup>(share.scrollRect.gameObject, "Content");
 				share.content.gameObject.AddComponent<RectTransform>();
 				share.buttons = new System.Collections.Generic.List<SteamUserButton>();
+				var friend = new GameObject("SteamUserButton").AddComponent<SteamUserButton>();
+				friend.rectTransform = friend.gameObject.AddComponent<RectTransform>();
+				friend.button = friend.gameObject.AddComponent<Button>();
+				friend.button.onClick.AddPersistentListener(friend, "Share");
+				friend.userName = Child<Text>(friend.gameObject, "Name");
+				friend.avatar = Child<RawImage>(friend.gameObject, "Avatar");
+				share.buttonPrefab = Headless.MakePrefab(friend.gameObject).GetComponent<SteamUserButton>();
 			}
 		});
 	}
@@ -258,9 +265,19 @@ public class SketchbookTests : GameTest
 	[Fact]
 	public void J18_a_secret_stickman_is_shown_and_confirm_saves_it_to_the_first_free_slot_and_opens_the_sketchbook_there()
 	{
-		Scene(s => { s.sketchbookCollected = true; s.sketchbookTutorialShown = true; });
-		screen.GiveSecretStickman(Json(StickmanData("DevStickman3")));
-		Headless.StepSeconds(1.1f);
+		Scene(s => { s.sketchbookCollected = true; s.sketchbookTutorialShown = true; s.collectedSecretStickmen.AddRange(Constants.DevStickmen.Where(n => n != "DevStickman3")); });
+		Headless.Build(() =>
+		{
+			var box = new GameObject("DevStickmanShareTrigger").AddComponent<BoxCollider>();
+			box.transform.position = new Vector3(6f, 0f, 0f);
+			box.isTrigger = true;
+			box.gameObject.AddComponent<DevStickmanShareTrigger>().levelID = LevelID.Level2;
+		});
+		Ground();
+		Headless.Step();
+		SceneParts.Click(new Vector3(8f, 0f, -2.5f));
+		Headless.StepSeconds(2f);
+		Assert.Equal(LevelID.Level2, Save.saveData.collectedDevStickmenLevels.Single());
 		Assert.True(receive.visible && receive.gameObject.activeSelf);
 		Assert.Equal("You found a secret stickman!", receive.headerLabel.text);
 		Assert.Equal("ui_button_rectangle_blue", receive.background.spriteName);
@@ -333,7 +350,8 @@ public class SketchbookTests : GameTest
 	public void J19_sharing_a_drawing_posts_it_hands_the_link_to_the_steam_share_canvas_and_earns_the_achievement()
 	{
 		Server();
-		Scene(s => s.sketchbookTutorialShown = true, shareCanvas: true);
+		SteamFriends.AddFriend(7, "PAL");
+		Scene(s => { s.sketchbookTutorialShown = true; s.sharingExplained = true; }, shareCanvas: true);
 		screen.ShowSketchbook();
 		Headless.StepSeconds(1.1f);
 		Click("ShareButton");
@@ -346,6 +364,14 @@ public class SketchbookTests : GameTest
 		Assert.Equal("ANN", posted.Result.name);
 		Assert.Equal(4, posted.Result.lines.Count);
 		Assert.True(SteamShareCanvas.instance.sharePanel.gameObject.activeSelf);
+		var pal = SteamShareCanvas.instance.buttons.Single();
+		Assert.Equal("PAL", pal.userName.text);
+		Assert.Equal(32, pal.avatar.texture.width);
+		pal.button.onClick.Invoke();
+		Assert.Equal("InviteUserToGame 7 -epic2://1", SteamFriends.Calls.Single());
+		Assert.True(SteamShareCanvas.instance.successPanel.gameObject.activeSelf);
+		StepUntil(() => receive.visible);
+		Assert.Equal("Thanks for sharing! Here is a secret stickman.", receive.headerLabel.text);
 		SteamShareCanvas.instance.ShareLink();
 		string baseUrl = server.BaseUrl.Replace("/api/", "");
 		Assert.Equal(baseUrl + "/send?id=1&url=" + server.BaseUrl + "drawings/1?id=1", Headless.OpenedUrls.Last());

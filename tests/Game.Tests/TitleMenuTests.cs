@@ -174,11 +174,8 @@ public class TitleMenuTests : GameTest
 		Click(Title, "Settings");
 		Headless.StepSeconds(1.5f);
 
-		// A slider drag: its On Value Change calls the method the inspector wires.
 		settings.sfxSlider.value = 0.4f;
-		settings.UpdateSoundVolume();
 		settings.musicSlider.value = 0.2f;
-		settings.UpdateMusicVolume();
 		Assert.Equal(0.4f, AudioListener.volume);
 		Assert.Equal(0.2f, MusicController.instance.masterVolume);
 

@@ -13,4 +13,10 @@ public class UIInventoryBar : MonoBehaviour
 			item.SetActive(DLCManager.instance.collectedPencils.Contains(type));
 		}
 	}
+
+	public void ItemPressed()
+	{
+		SaveGameManager.instance.saveData.selectedTool = (ToolType)Enum.Parse(typeof(ToolType), UIButton.current.name);
+		DrawingManager.instance.EquipSelections();
+	}
 }

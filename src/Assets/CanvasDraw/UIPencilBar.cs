@@ -21,6 +21,11 @@ public class UIPencilBar : MonoBehaviour
 		}
 	}
 
+	public void PencilPressed()
+	{
+		DrawingManager.instance.DrawingForNewPencil((DrawingType)Enum.Parse(typeof(DrawingType), UIButton.current.name));
+	}
+
 	public void Show()
 	{
 		RefreshButtons();

@@ -96,6 +96,10 @@ namespace UnityEngine
 					var copy = (IList)Activator.CreateInstance(value.GetType());
 					foreach (var e in list) copy.Add(Copy(e, map, depth + 1, shallow));
 					return copy;
+				case Events.UnityEventBase unityEvent:
+					var events = (Events.UnityEventBase)Activator.CreateInstance(value.GetType());
+					foreach (var call in unityEvent.persistent) events.persistent.Add(new KeyValuePair<Object, string>((Object)Copy(call.Key, map, depth, shallow), call.Value));
+					return events;
 			}
 			var t = value.GetType();
 			if (shallow || t.IsPrimitive || t.IsEnum || t.Assembly == engine || depth > 7 || !t.IsDefined(typeof(SerializableAttribute), false)) return value;

@@ -25,7 +25,7 @@ namespace UnityEngine
 		static readonly List<PendingLoad> loads = new List<PendingLoad>(), asyncLoads = new List<PendingLoad>();
 		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
 		static int deferDepth;
-		static bool inFrame;
+		static bool inFrame, sceneLoaded;
 		static float fixedAccumulator;
 
 		static Engine() => Reset();
@@ -38,7 +38,7 @@ namespace UnityEngine
 			DontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
 			activeScene = new SceneData { name = "Untitled" };
 			scenes.Add(activeScene);
-			building = null; deferDepth = 0; inFrame = false; fixedAccumulator = 0f;
+			building = null; deferDepth = 0; inFrame = sceneLoaded = false; fixedAccumulator = 0f;
 			Time.time = Time.unscaledTime = Time.frameDelta = Time.unscaledDelta = 0f;
 			Time.frameCount = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; Time.inFixedStep = false;
 		}
@@ -314,6 +314,8 @@ namespace UnityEngine
 
 		static void DoLoad(PendingLoad load)
 		{
+			// As in Unity, the first scene (loaded into a world where nothing was built yet) gets no OnLevelWasLoaded.
+			bool first = !sceneLoaded && objects.Count == 0;
 			if (load.mode == LoadSceneMode.Single)
 			{
 				foreach (var go in LiveObjects())
@@ -328,9 +330,10 @@ namespace UnityEngine
 			building = scene;
 			try { Deferred(() => builder?.Invoke()); }
 			finally { building = null; }
-			if (load.mode == LoadSceneMode.Single)
+			if (load.mode == LoadSceneMode.Single && !first)
 				foreach (var mb in behaviours.ToArray())
 					if (mb.awoken && !mb.destroyed && mb.go.activeInHierarchy) Message(mb, "OnLevelWasLoaded", scene.buildIndex);
+			sceneLoaded = true;
 			if (load.op != null) { load.op.progress = 1f; load.op.isDone = true; }
 		}
 

@@ -35,16 +35,16 @@ namespace UnityEngine
 			PlayerPrefs.Unload();
 			Random.Reset(0);
 			Physics.Reset();
-			Steamworks.SteamApps.Reset(); Steamworks.SteamUserStats.Achievements.Clear(); Steamworks.SteamFriends.Calls.Clear();
+			Steamworks.SteamApps.Reset(); Steamworks.SteamUserStats.Achievements.Clear(); Steamworks.SteamFriends.Reset();
 			Purchasing.UnityPurchasing.TestStoreAcceptsPurchases = false; Analytics.Analytics.Events.Clear();
 			Heyzap.HeyzapAds.Calls.Clear(); MATSDK.MATBinding.Calls.Clear(); Localization.Reset(); UICamera.hoveredObject = null;
 			Array.Clear(Input.held, 0, 3); Array.Clear(Input.pending, 0, 3);
-			Input.mousePosition = Input.acceleration = Vector3.zero;
+			Input.mousePosition = Input.acceleration = Vector3.zero; GUILayout.pressed = null;
 		}
 
 		public static void Step(int frames = 1)
 		{
-			for (int i = 0; i < frames && !QuitRequested; i++) Engine.Frame(FrameTime);
+			for (int i = 0; i < frames && !QuitRequested; i++) { Engine.Frame(FrameTime); GUILayout.pressed = null; }
 		}
 		public static void StepSeconds(float seconds) => Step((int)Math.Ceiling(seconds / FrameTime - 1e-4));
 
@@ -76,6 +76,8 @@ namespace UnityEngine
 		public static Vector3 Acceleration { get => Input.acceleration; set => Input.acceleration = value; }
 		public static void PressMouse(int button = 0) => Input.pending[button] = true;
 		public static void ReleaseMouse(int button = 0) => Input.pending[button] = false;
+		// Presses the GUILayout button or toggle with this label once during the next frame's OnGUI calls.
+		public static void PressGUI(string label) => GUILayout.pressed = label;
 		public static void Click(Vector3 screenPosition, int button = 0)
 		{
 			MousePosition = screenPosition;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources and TextAsset: text files from the Resources folder, blank named placeholders for other assets.
+// Stand-in for UnityEngine.Resources and TextAsset: text files from the Resources folder, blank named placeholders for other assets (shaders under Shaders/).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +34,7 @@ namespace UnityEngine
 		{
 			if (Headless.Assets.TryGetValue(path, out var asset)) return type.IsInstanceOfType(asset) ? asset : null;
 			string last = path.Split('/').Last();
+			if (type == typeof(Object) && path.StartsWith("Shaders/")) return Shader.Find(last);
 			if (type == typeof(Object) || type == typeof(TextAsset))
 			{
 				string file = FindFile(path);

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's immediate-mode GUI and GUIText: nothing is drawn and no button is ever pressed.
+// Stand-in for UnityEngine's immediate-mode GUI and GUIText: nothing is drawn; the button or toggle whose label the host presses
+// (Headless.PressGUI) is pressed once during the next frame's OnGUI calls.
 namespace UnityEngine
 {
 	public class GUIContent
@@ -18,10 +19,22 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static bool Button(GUIContent content, params GUILayoutOption[] options) => false;
-		public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => value;
+		internal static string pressed;
+		static bool Pressed(GUIContent content)
+		{
+			if (pressed == null || content.text != pressed) return false;
+			pressed = null;
+			return true;
+		}
+
+		public static bool Button(GUIContent content, params GUILayoutOption[] options) => Pressed(content);
+		public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => Pressed(content) ? !value : value;
 		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => screenRect;
+		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options)
+		{
+			func(id);
+			return screenRect;
+		}
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
 		public static void EndScrollView() { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }

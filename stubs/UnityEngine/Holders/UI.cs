@@ -31,21 +31,8 @@ namespace UnityEngine.UI
 	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent { }
-		ButtonClickedEvent click = new ButtonClickedEvent();
-		int clickOf;
-		// An Instantiate'd button gets its own event: the persistent listeners are copied, runtime ones are not (as in Unity).
-		public ButtonClickedEvent onClick
-		{
-			get
-			{
-				if (clickOf == GetInstanceID()) return click;
-				var own = new ButtonClickedEvent();
-				if (click != null) own.persistent.AddRange(click.persistent);
-				clickOf = GetInstanceID();
-				return click = own;
-			}
-			set { click = value; clickOf = GetInstanceID(); }
-		}
+		// An Instantiate'd button gets its own event: the persistent listeners are copied (to the clone's targets), runtime ones are not (as in Unity).
+		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 	}
 
 	public abstract class LayoutGroup : UIBehaviour { public RectOffset padding { get; set; } = new RectOffset(); }

@@ -180,7 +180,9 @@ public class DrawingManager : MonoBehaviour
 		}
 		else if (!canvasDrawing)
 		{
+			if (GameScreen.instance) GameScreen.instance.ShowGameUI();
 			drawing.Complete();
+			return;
 		}
 		else
 		{
@@ -194,7 +196,8 @@ public class DrawingManager : MonoBehaviour
 			if (GameScreen.instance) GameScreen.instance.ShowSketchbookAtTab(drawing.drawingType, _slot / 8);
 			return;
 		}
-		if (canvasDrawing) EquipSelections();
+		if (drawing.drawingType == DrawingType.Friend) TrySetEvilFriend(FindObjectOfType<EvilFriend>());
+		else if (canvasDrawing) EquipSelections();
 		if (GameScreen.instance) GameScreen.instance.ShowGameUI();
 	}
 
