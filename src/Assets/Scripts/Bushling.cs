@@ -556,7 +556,9 @@ public class BushlingGood : Bushling
 				isSpriteFlipped = false;
 				transform.localScale = new Vector3 (-transform.localScale.x, transform.localScale.y, transform.localScale.z);
 				_knockbackPoint = new Vector3(transform.position.x - 5f, transform.position.y, transform.position.z);
-			} 
+			} else {
+				_knockbackPoint = new Vector3(transform.position.x + ((bushlingTarget.transform.position.x < transform.position.x) ? 5f : -5f), transform.position.y, transform.position.z);
+			}
 		}
 		
 		//calculate kickup and retreat points if target is not already retreating
