@@ -24,7 +24,6 @@ public class SteamFileService : FileService
 			else
 			{				
 				Debug.LogError("No Save Exists");
-				callback(string.Empty);
 			}
 		}
 		if (!success)
