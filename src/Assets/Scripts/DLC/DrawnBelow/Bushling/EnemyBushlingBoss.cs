@@ -164,6 +164,9 @@ public class EnemyBushlingBoss : Enemy {
 		inkBolt3.transform.position = inkBoltPoint.position + new Vector3(1f, 0f, 1f);
 		inkBolt3.Attack();
 		yield return new WaitForSeconds(0.25f);
+		if(currentAction != CreatureAction.Attack1){
+			yield break;
+		}
 		StartCoroutine(Chase());
 	}
 	public IEnumerator SlamAttack(){
@@ -181,6 +184,9 @@ public class EnemyBushlingBoss : Enemy {
 		inkRing.transform.position = fistSlamPoint.position;
 		inkRing.Attack();
 		yield return new WaitForSeconds(1f);
+		if(currentAction != CreatureAction.Attack1){
+			yield break;
+		}
 		StartCoroutine(Chase());
 	}
 	public void AddBushling(DLCBushling bushling){
