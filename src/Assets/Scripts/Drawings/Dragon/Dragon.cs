@@ -18,7 +18,7 @@ public class Dragon : Hatchable
     private float _distanceFlyPoint;
     public float _distancePickup;
 
-    private float _timeDuringBite = Random.Range(3f, 6f);
+    private float _timeDuringBite;
 
     private float _timerBite = 0f;
     private bool _isFlyIn = true;
@@ -40,6 +40,7 @@ public class Dragon : Hatchable
     #region Monobehavior functions
     protected void Awake()
     {
+        _timeDuringBite = Random.Range(3f, 6f);
         if (enabled)
         {
             goblinKing = GoblinKing.instance;
