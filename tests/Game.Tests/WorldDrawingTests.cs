@@ -673,6 +673,24 @@ public class WorldDrawingTests : GameTest
 	}
 
 	[Fact]
+	public void J32_an_egg_drawn_on_an_object_that_takes_eggs_runs_its_egg_instruction()
+	{
+		Scene();
+		EggPrefabs();
+		var gate = Make<MetalBarGate>("Gate", g => g.transform.position = new Vector3(10f, -11.75f, 10f));
+		Make<BoxCollider>("EggSwitch", b =>
+		{
+			b.transform.position = new Vector3(4f, 0f, 0f);
+			b.gameObject.AddComponent<GenericInteractable>().Egg = new InteractionInstruction { enabled = true, callMethods = { new EventDelegate(gate, "Raise") } };
+		});
+		Headless.Step();
+
+		DrawEgg(new Vector3(4f, 1.5f, 0f));
+		Headless.StepSeconds(1f);
+		Assert.True(gate.transform.position.y > -11.75f);
+	}
+
+	[Fact]
 	public void J32_a_rock_snake_eats_an_egg_drawn_near_it_and_its_puzzle_is_done()
 	{
 		Scene();

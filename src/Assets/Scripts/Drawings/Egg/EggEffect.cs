@@ -7,7 +7,7 @@ public class EggEffect : MonoBehaviour
     bool _eggDetected = false;
 	void OnTriggerStay(Collider other)
     {
-        GenericInteractable gi = GetComponent<GenericInteractable>();
+        GenericInteractable gi = other.GetComponent<GenericInteractable>();
         if(gi && gi.Interact(DrawingType.Egg, this.gameObject))
         {
             return;
