@@ -451,6 +451,7 @@ public class MechanismTests : GameTest
 	public void J67_a_launched_drill_cart_runs_its_track_through_a_wall_and_stops_at_the_end()
 	{
 		Level();
+		Make<TrackPiece>("Spur", t => t.transform.position = new Vector3(0f, 0f, 12f));
 		var cart = Track(Line(new Vector3(0f, 0f, 20f), new Vector3(2f, 0f, 0f), 9));
 		var launcher = Launcher(new Vector3(0f, 0f, 14f));
 		var gate = Make<MetalBarGate>("Gate", g => g.transform.position = new Vector3(10f, -11.75f, 30f));

@@ -21,7 +21,7 @@ public class InteractLauncher : PoweredInteractable
             TrackPiece[] tracks = GameObject.FindObjectsOfType<TrackPiece>();
             if (tracks.Length > 0)
             {
-                  float distance = Vector3.Distance(transform.position, tracks[0].transform.position);
+                  float distance = float.MaxValue;
                   track = tracks[0];
                   foreach (TrackPiece tp in tracks)
                   {
