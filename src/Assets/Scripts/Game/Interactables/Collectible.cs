@@ -52,8 +52,8 @@ public class Collectible : MonoBehaviour
             {
                 this._hopCounter += Time.deltaTime;
                 Vector3 newPos = Vector3.Lerp(this._hopStart, this._hopTarget, this._hopCounter / this._hopTime);
-                float y = Mathf.Abs((this._hopTime / 2) - this._hopCounter);
-                newPos.y = Mathf.SmoothStep(this._hopStart.y, this._hopStart.y + this._hopHeight, y);
+                float y = 1f - Mathf.Abs(1f - 2f * (this._hopCounter / this._hopTime));
+                newPos.y = Mathf.SmoothStep(newPos.y, newPos.y + this._hopHeight, y);
                 transform.position = newPos;
             }
             else
