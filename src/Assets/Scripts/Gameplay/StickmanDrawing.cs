@@ -561,7 +561,7 @@ public class StickmanDrawing : CanvasDrawing
 			float currentWidth = rect.xMax - rect.xMin;
 			
 			//has the rect stopped growing in width and started to decrease
-			if(i > 0 && currentWidth < previousWidth && (chosenIndex == null || previousWidth > chosenIndex))
+			if(i > 0 && currentWidth < previousWidth && (chosenIndex == null || previousWidth > rects[chosenIndex.Value].width))
 			{					
 				chosenIndex = i - 1;
 			}
