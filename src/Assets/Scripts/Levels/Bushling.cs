@@ -153,7 +153,7 @@ public class Bushling : Creature {
     protected virtual void UpdateHasTarget() { }
 
     public void SetFacing() {
-        if (!isGrow || !bushlingTarget.isGrow) {
+        if (!isGrow || bushlingTarget == null || !bushlingTarget.isGrow) {
 
             isSpriteFlipped = transform.localScale.x < 0;
 
