@@ -28,7 +28,7 @@ public class NPCCheckForPickaxe : MonoBehaviour {
 		}
 
 		if (_stickman.speechBubble.currentSpeechAnimation && _stickman.speechBubble.currentSpeechAnimation.animator &&
-		    _stickman.speechBubble.currentSpeechAnimation.enabled != !_lastEnabled) {
+		    _stickman.speechBubble.currentSpeechAnimation.enabled != _lastEnabled) {
 			_stickman.speechBubble.currentSpeechAnimation.animator.SetBool("HasPickaxe", _hasPickaxe);
 			_lastEnabled = _stickman.speechBubble.currentSpeechAnimation.enabled;
 		}
