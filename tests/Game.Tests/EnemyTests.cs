@@ -878,7 +878,7 @@ public class EnemyTests : GameTest
 	}
 
 	[Fact]
-	public void J47_an_evil_bushling_bigger_than_its_rival_hurts_the_player_until_a_sword_knocks_it_good_without_unmasking()
+	public void J47_an_evil_bushling_bigger_than_its_rival_hurts_the_player_until_a_sword_knocks_it_good_and_as_no_intimidator_masks_no_buddy()
 	{
 		var player = SceneParts.Level();
 		SceneParts.Tool(DrawingType.Sword);
@@ -905,8 +905,8 @@ public class EnemyTests : GameTest
 		Assert.Equal(left, player.health);
 		Assert.Equal(2, Object.FindObjectsOfType<BushlingGood>().Length);
 		Assert.Empty(killed);
-		Assert.Equal(1, buddy.intimidators);
-		Assert.True(buddy.maskSprite);
+		Assert.Equal(0, buddy.intimidators);
+		Assert.False(buddy.maskSprite);
 		Assert.Empty(Headless.Exceptions);
 	}
 }
