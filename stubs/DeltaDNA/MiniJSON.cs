@@ -92,17 +92,14 @@ namespace DeltaDNA.MiniJSON
 					sb.Append(']');
 					break;
 				case Enum en: sb.Append(Convert.ToInt64(en, CultureInfo.InvariantCulture)); break;
-				case float f: WriteReal(sb, f.ToString("R", CultureInfo.InvariantCulture)); break;
-				case double _: case decimal _: WriteReal(sb, Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture)); break;
+				case float f: sb.Append(f.ToString("R", CultureInfo.InvariantCulture)); break;
+				case double _: case decimal _: sb.Append(Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture)); break;
 				case int _: case uint _: case long _: case ulong _: case short _: case ushort _: case byte _: case sbyte _:
 					sb.Append(Convert.ToString(value, CultureInfo.InvariantCulture)); break;
 				case char c: WriteString(sb, c.ToString()); break;
 				default: WriteString(sb, value.ToString()); break;
 			}
 		}
-
-		// The callers read floats back as double and whole numbers as long, so a real number always keeps its point.
-		static void WriteReal(StringBuilder sb, string r) => sb.Append(r).Append(r.IndexOfAny(new[] { '.', 'E', 'N', 'I' }) < 0 ? ".0" : "");
 
 		static void WriteString(StringBuilder sb, string s)
 		{

@@ -34,6 +34,7 @@ public class ServicesTests : GameTest
 		Assert.True(Save.purchaseData.fullDrawnBelowUnlocked);
 		Assert.Equal(DrawingType.Leaf, Assert.Single(Save.drawnBelowData.collectedPencils));
 		Assert.True(File.Exists(Path.Combine(dataPath, "steam_remote", SaveGameManager.saveDataKey)));
+		Assert.Equal(1f, AudioListener.volume);
 	}
 
 	[Fact]

@@ -464,7 +464,7 @@ namespace Newtonsoft.Json {
             object value;
             if (dictionary.TryGetValue(key, out value)) {
                 try {
-                    return (float)(double)value;
+                    return value is long ? (float)(long)value : (float)(double)value;
                 }
                 catch (InvalidCastException) {
                 }
