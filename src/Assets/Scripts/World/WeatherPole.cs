@@ -55,7 +55,8 @@ public class WeatherPole : MonoBehaviour
             }
 
             _hitCount++;
-            _iceable.iced = false;
+            if (_iceable)
+                  _iceable.iced = false;
             _frozen = false;
             poleAnimator.SetTrigger("Hit");
             if (pageFragments && _hitCount >= 3)
