@@ -105,6 +105,7 @@ public class InkSpiderBoss : Creature {
 			}
 			positions.Add(pressurePlate.transform.position);
 		}
+		if (positions.Count == 0) return _lastPosition;
 		_lastPosition = positions[Random.Range(0, positions.Count)];
 		return _lastPosition;
 	}
