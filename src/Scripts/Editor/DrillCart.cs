@@ -347,6 +347,13 @@ public class DrillCart : MonoBehaviour
             _lastTrackWasCurved = currentTrack.IsCurved;
             startPos = transform.position;
 
+            if (!currentTrack.nextTrack)
+            {
+                  targetPos = GetTargetPosition(currentTrack);
+                  _lastTrackWasCurved = false;
+                  return;
+            }
+
             Vector3 endPos = currentTrack.nextTrack.transform.position;
 
             Vector3 xyPos = new Vector3(stPos.x, stPos.y, endPos.z);
