@@ -197,7 +197,7 @@ public class SpeechBubble : MonoBehaviour {
 			}
 
 			_tweenScale.PlayForward();
-			_tweenPosition.PlayForward();
+			if(_tweenPosition) _tweenPosition.PlayForward();
 		}
 
 		if(time > 0f) {
@@ -211,7 +211,7 @@ public class SpeechBubble : MonoBehaviour {
 			visible = false;
 			HideAnimation();
 			_tweenScale.PlayReverse();
-			_tweenPosition.PlayReverse();
+			if(_tweenPosition) _tweenPosition.PlayReverse();
 		}
 	}
 
