@@ -65,7 +65,7 @@ public class UIWhiteFlash : MonoBehaviour
     {
         if (Messenger.instance)
         {
-            Messenger.instance.Subscribe("Flash", OnFlashMessage);
+            Messenger.instance.Unsubscribe("Flash", OnFlashMessage);
         }
     }
 }
