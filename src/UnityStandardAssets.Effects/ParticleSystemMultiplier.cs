@@ -395,7 +395,7 @@ using UnityEngine;
 
             // Step 1: bounding box
             float bounds;
-            Vector3 center = _parentTransform.position;
+            Vector3 center = _parentTransform ? _parentTransform.position : Vector3.zero;
             if (_parentDrawing)
             {
                 center = _parentDrawing.center;
@@ -453,7 +453,7 @@ using UnityEngine;
 			if( originalVertices == null || !mesh ) { return; }
 			
 			// Step 1: Find the center.
-			Vector3 center = _parentTransform.position;
+			Vector3 center = _parentTransform ? _parentTransform.position : Vector3.zero;
 
             if (_parentDrawing)
                 center = _parentDrawing.center;
@@ -542,11 +542,11 @@ using UnityEngine;
 		{
 			if( originalVertices == null || !mesh ) { return; }
 			Vector3[] jaggies = new Vector3[ originalVertices.Length ];
+            UnityEngine.Random.seed = 0;
 			
 			for( int i = 0; i < originalVertices.Length; i++ )
 			{
 				Vector3 vert = originalVertices[i];
-                UnityEngine.Random.seed = 0;
                 switch (_meshType)
                 {
                     case LineMeshType.XY:
