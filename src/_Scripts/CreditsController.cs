@@ -103,6 +103,7 @@ public class CreditsController : MonoBehaviour {
 			} else {
 				bookAnim.enabled = true;
 				glowAnim.enabled = true;
+				instructionIndex++;
 			}
 		} else {
 			finished = true;
