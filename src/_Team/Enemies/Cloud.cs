@@ -156,7 +156,7 @@ public class Cloud : MonoBehaviour{
 			_fadeProgress = 1;
 		}else{
 			float oldLerp = fadeExaggerate * fadeExaggerateAmount;
-			_fadeProgress = Mathf.Clamp((oldLerp + (p - oldLerp) * (1 - oldLerp)) * fadeLimit, 0, 1);
+			_fadeProgress = Mathf.Clamp(oldLerp + (p - fadeExaggerate) / (1 - fadeExaggerate) * (1 - oldLerp), 0, 1);
 		}
 		_fading = true;
 		_lastScale = transform.localScale;
