@@ -157,14 +157,14 @@ public class DLCManager : MonoBehaviour {
 	}
 
 	public void SetDLC() {
-		bool flag = this.isDLC;
+		bool wasDLC = this.isDLC;
 		Scene activeScene = SceneManager.GetActiveScene();
 		if (activeScene.name.Contains("Room")) {
 			this.currentRoom = activeScene.name;
 		}
 		this.isDLC = (activeScene.name == "DLCLoadingScreen" || activeScene.name == "DungeonCore" || activeScene.name.StartsWith("Room"));
 		Debug.Log("isDLC = " + this.isDLC);
-		if (flag && !this.isDLC) {
+		if (wasDLC && !this.isDLC) {
 			CoreLoader coreLoader = UnityEngine.Object.FindObjectOfType<CoreLoader>();
 			if (coreLoader) {
 				UnityEngine.Object.Destroy(coreLoader.gameObject);
@@ -294,17 +294,17 @@ public class DLCManager : MonoBehaviour {
 						LeafDrawing leafDrawing = DrawingManager.instance.NewLeaf();
 						leafDrawing.LoadDrawing(drawingData, true);
 						leafDrawing.FindExtents();
-						float num = float.MaxValue;
-						TreeBehavior treeBehavior = null;
-						foreach (TreeBehavior treeBehavior2 in trees) {
-							float num2 = Vector3.Distance(treeBehavior2.transform.position, leafDrawing.center);
-							if (num2 < num) {
-								treeBehavior = treeBehavior2;
-								num = num2;
+						float closestDistance = float.MaxValue;
+						TreeBehavior closestTree = null;
+						foreach (TreeBehavior tree in trees) {
+							float distance = Vector3.Distance(tree.transform.position, leafDrawing.center);
+							if (distance < closestDistance) {
+								closestTree = tree;
+								closestDistance = distance;
 							}
 						}
-						if (treeBehavior) {
-							leafDrawing.CompleteAndAssignTree(treeBehavior);
+						if (closestTree) {
+							leafDrawing.CompleteAndAssignTree(closestTree);
 						} else {
 							leafDrawing.Complete();
 						}
@@ -371,114 +371,114 @@ public class DLCManager : MonoBehaviour {
 	}
 
 	public void SetMusic() {
-		List<MusicQueue> list = new List<MusicQueue>();
-		List<MusicQueue> list2 = new List<MusicQueue>();
+		List<MusicQueue> musicToDequeue = new List<MusicQueue>();
+		List<MusicQueue> musicToQueue = new List<MusicQueue>();
 		switch (this._currentRoom) {
 		case "Room0":
-			list.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list2.Add(MusicQueue.DLCHorrorPad);
-			list.Add(MusicQueue.DLCTechnoBass);
-			list2.Add(MusicQueue.DLCXylo);
-			list.Add(MusicQueue.DLCOrgan);
-			list.Add(MusicQueue.DLCLowStrings);
+			musicToDequeue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToQueue.Add(MusicQueue.DLCHorrorPad);
+			musicToDequeue.Add(MusicQueue.DLCTechnoBass);
+			musicToQueue.Add(MusicQueue.DLCXylo);
+			musicToDequeue.Add(MusicQueue.DLCOrgan);
+			musicToDequeue.Add(MusicQueue.DLCLowStrings);
 			break;
 		case "Room2":
-			list.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list2.Add(MusicQueue.DLCHorrorPad);
-			list.Add(MusicQueue.DLCTechnoBass);
-			list2.Add(MusicQueue.DLCXylo);
-			list.Add(MusicQueue.DLCOrgan);
-			list2.Add(MusicQueue.DLCLowStrings);
+			musicToDequeue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToQueue.Add(MusicQueue.DLCHorrorPad);
+			musicToDequeue.Add(MusicQueue.DLCTechnoBass);
+			musicToQueue.Add(MusicQueue.DLCXylo);
+			musicToDequeue.Add(MusicQueue.DLCOrgan);
+			musicToQueue.Add(MusicQueue.DLCLowStrings);
 			break;
 		case "Room3":
-			list.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list2.Add(MusicQueue.DLCHorrorPad);
-			list.Add(MusicQueue.DLCTechnoBass);
-			list.Add(MusicQueue.DLCXylo);
-			list2.Add(MusicQueue.DLCOrgan);
-			list2.Add(MusicQueue.DLCLowStrings);
+			musicToDequeue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToQueue.Add(MusicQueue.DLCHorrorPad);
+			musicToDequeue.Add(MusicQueue.DLCTechnoBass);
+			musicToDequeue.Add(MusicQueue.DLCXylo);
+			musicToQueue.Add(MusicQueue.DLCOrgan);
+			musicToQueue.Add(MusicQueue.DLCLowStrings);
 			break;
 		case "Room4":
-			list.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list.Add(MusicQueue.DLCHorrorPad);
-			list.Add(MusicQueue.DLCTechnoBass);
-			list2.Add(MusicQueue.DLCXylo);
-			list.Add(MusicQueue.DLCOrgan);
-			list2.Add(MusicQueue.DLCLowStrings);
+			musicToDequeue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToDequeue.Add(MusicQueue.DLCHorrorPad);
+			musicToDequeue.Add(MusicQueue.DLCTechnoBass);
+			musicToQueue.Add(MusicQueue.DLCXylo);
+			musicToDequeue.Add(MusicQueue.DLCOrgan);
+			musicToQueue.Add(MusicQueue.DLCLowStrings);
 			break;
 		case "Room5":
-			list.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list.Add(MusicQueue.DLCHorrorPad);
-			list.Add(MusicQueue.DLCTechnoBass);
-			list2.Add(MusicQueue.DLCXylo);
-			list.Add(MusicQueue.DLCOrgan);
-			list.Add(MusicQueue.DLCLowStrings);
+			musicToDequeue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToDequeue.Add(MusicQueue.DLCHorrorPad);
+			musicToDequeue.Add(MusicQueue.DLCTechnoBass);
+			musicToQueue.Add(MusicQueue.DLCXylo);
+			musicToDequeue.Add(MusicQueue.DLCOrgan);
+			musicToDequeue.Add(MusicQueue.DLCLowStrings);
 			break;
 		case "Room7":
-			list.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list2.Add(MusicQueue.DLCHorrorPad);
-			list.Add(MusicQueue.DLCTechnoBass);
-			list.Add(MusicQueue.DLCXylo);
-			list.Add(MusicQueue.DLCOrgan);
-			list.Add(MusicQueue.DLCLowStrings);
+			musicToDequeue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToQueue.Add(MusicQueue.DLCHorrorPad);
+			musicToDequeue.Add(MusicQueue.DLCTechnoBass);
+			musicToDequeue.Add(MusicQueue.DLCXylo);
+			musicToDequeue.Add(MusicQueue.DLCOrgan);
+			musicToDequeue.Add(MusicQueue.DLCLowStrings);
 			break;
 		case "Room8":
-			list.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list.Add(MusicQueue.DLCHorrorPad);
-			list2.Add(MusicQueue.DLCTechnoBass);
-			list2.Add(MusicQueue.DLCXylo);
-			list.Add(MusicQueue.DLCOrgan);
-			list.Add(MusicQueue.DLCLowStrings);
+			musicToDequeue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToDequeue.Add(MusicQueue.DLCHorrorPad);
+			musicToQueue.Add(MusicQueue.DLCTechnoBass);
+			musicToQueue.Add(MusicQueue.DLCXylo);
+			musicToDequeue.Add(MusicQueue.DLCOrgan);
+			musicToDequeue.Add(MusicQueue.DLCLowStrings);
 			break;
 		case "Room12":
-			list.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list.Add(MusicQueue.DLCHorrorPad);
-			list.Add(MusicQueue.DLCTechnoBass);
-			list2.Add(MusicQueue.DLCXylo);
-			list.Add(MusicQueue.DLCOrgan);
-			list.Add(MusicQueue.DLCLowStrings);
+			musicToDequeue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToDequeue.Add(MusicQueue.DLCHorrorPad);
+			musicToDequeue.Add(MusicQueue.DLCTechnoBass);
+			musicToQueue.Add(MusicQueue.DLCXylo);
+			musicToDequeue.Add(MusicQueue.DLCOrgan);
+			musicToDequeue.Add(MusicQueue.DLCLowStrings);
 			break;
 		case "Room17":
-			list.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list.Add(MusicQueue.DLCHorrorPad);
-			list2.Add(MusicQueue.DLCTechnoBass);
-			list2.Add(MusicQueue.DLCXylo);
-			list.Add(MusicQueue.DLCOrgan);
-			list.Add(MusicQueue.DLCLowStrings);
+			musicToDequeue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToDequeue.Add(MusicQueue.DLCHorrorPad);
+			musicToQueue.Add(MusicQueue.DLCTechnoBass);
+			musicToQueue.Add(MusicQueue.DLCXylo);
+			musicToDequeue.Add(MusicQueue.DLCOrgan);
+			musicToDequeue.Add(MusicQueue.DLCLowStrings);
 			break;
 		case "Room23":
-			list2.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list.Add(MusicQueue.DLCHorrorPad);
-			list.Add(MusicQueue.DLCTechnoBass);
-			list.Add(MusicQueue.DLCXylo);
-			list.Add(MusicQueue.DLCOrgan);
-			list.Add(MusicQueue.DLCLowStrings);
+			musicToQueue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToDequeue.Add(MusicQueue.DLCHorrorPad);
+			musicToDequeue.Add(MusicQueue.DLCTechnoBass);
+			musicToDequeue.Add(MusicQueue.DLCXylo);
+			musicToDequeue.Add(MusicQueue.DLCOrgan);
+			musicToDequeue.Add(MusicQueue.DLCLowStrings);
 			break;
 		default:
-			list.Add(MusicQueue.Special1);
-			list.Add(MusicQueue.Boss);
-			list.Add(MusicQueue.DLCHorrorPad);
-			list.Add(MusicQueue.DLCTechnoBass);
-			list2.Add(MusicQueue.DLCXylo);
-			list2.Add(MusicQueue.DLCOrgan);
-			list2.Add(MusicQueue.DLCLowStrings);
+			musicToDequeue.Add(MusicQueue.Special1);
+			musicToDequeue.Add(MusicQueue.Boss);
+			musicToDequeue.Add(MusicQueue.DLCHorrorPad);
+			musicToDequeue.Add(MusicQueue.DLCTechnoBass);
+			musicToQueue.Add(MusicQueue.DLCXylo);
+			musicToQueue.Add(MusicQueue.DLCOrgan);
+			musicToQueue.Add(MusicQueue.DLCLowStrings);
 			break;
 		}
-		foreach (MusicQueue type in list) {
-			MusicController.instance.DequeueMusic(type);
+		foreach (MusicQueue music in musicToDequeue) {
+			MusicController.instance.DequeueMusic(music);
 		}
-		foreach (MusicQueue type2 in list2) {
-			MusicController.instance.QueueMusic(type2);
+		foreach (MusicQueue music in musicToQueue) {
+			MusicController.instance.QueueMusic(music);
 		}
 	}
 

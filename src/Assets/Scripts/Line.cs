@@ -726,10 +726,10 @@ public class Line : DrawingMesh
 			if (arrayList.Count < 2)
 				arrayList.Add(item);
 			else {
-				Vector3 secondvar = arrayList[arrayList.Count - 2];
-				Vector3 firstvar = arrayList[arrayList.Count - 1];
+				Vector3 secondLastPoint = arrayList[arrayList.Count - 2];
+				Vector3 lastPoint = arrayList[arrayList.Count - 1];
 
-				if (DrawingUtilities.ShouldMergeOnLine(secondvar, firstvar, item, lowTwo)) {
+				if (DrawingUtilities.ShouldMergeOnLine(secondLastPoint, lastPoint, item, lowTwo)) {
 					arrayList[arrayList.Count - 1] = item;
 				} else {
 					arrayList.Add(item);

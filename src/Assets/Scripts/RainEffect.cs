@@ -8,22 +8,22 @@ public class RainEffect : MonoBehaviour
 		{
 		case "Tree":
 		{
-			DeadTree componentInParent = collider.GetComponentInParent<DeadTree>();
-			if (!componentInParent.hasBeenRained)
+			DeadTree deadTree = collider.GetComponentInParent<DeadTree>();
+			if (!deadTree.hasBeenRained)
 			{
-				componentInParent.OnRain();
+				deadTree.OnRain();
 			}
 			break;
 		}
 		default:
 		{
-			GenericInteractable component2 = collider.GetComponent<GenericInteractable>();
-			if (!component2 || !component2.Interact(DrawingType.Rain, base.gameObject))
+			GenericInteractable interactable = collider.GetComponent<GenericInteractable>();
+			if (!interactable || !interactable.Interact(DrawingType.Rain, base.gameObject))
 			{
-				Rainable component = collider.GetComponent<Rainable>();
-				if ((bool)component)
+				Rainable rainable = collider.GetComponent<Rainable>();
+				if (rainable)
 				{
-					component.OnRain();
+					rainable.OnRain();
 				}
 			}
 			break;

@@ -7,7 +7,7 @@ public class RainableAnimationTrigger : Rainable
 	public override void OnRain()
 	{
 		base.OnRain();
-		Animator componentInChildren = GetComponentInChildren<Animator>();
-		componentInChildren.SetTrigger(trigger);
+		Animator animator = GetComponentInChildren<Animator>();
+		animator.SetTrigger(trigger);
 	}
 }

@@ -6,10 +6,10 @@ public class RenderQueueOffset : MonoBehaviour
 
 	private void Start()
 	{
-		Renderer component = GetComponent<Renderer>();
-		if ((bool)component)
+		Renderer renderer = GetComponent<Renderer>();
+		if (renderer)
 		{
-			component.material.renderQueue += offset;
+			renderer.material.renderQueue += offset;
 		}
 	}
 }

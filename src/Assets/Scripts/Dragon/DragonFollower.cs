@@ -15,18 +15,18 @@ public class DragonFollower : MonoBehaviour
 	private void Update () 
     {
         Vector3 pos = Vector3.zero;
-        float num = 0;
+        float followCount = 0;
         for (int i = 0; i < puzzle.dragons.Count; i++)
         {
             if (followDragons[i])
             {
-                num ++;
+                followCount ++;
                 pos += puzzle.dragons[i].transform.position;
             }
         } 
-        if (num > 0)
+        if (followCount > 0)
         {
-            pos /= num;
+            pos /= followCount;
             transform.position = pos;
         }
 	}

@@ -76,10 +76,10 @@ public class ChoppableRock : InteractableDestructable
     {
         base.OnDeath();
         base.StartCoroutine(this.SetDeathAnimations());
-        Collider[] componentsInChildren = base.GetComponentsInChildren<Collider>();
-        for (int i = 0; i < componentsInChildren.Length; i++)
+        Collider[] colliders = base.GetComponentsInChildren<Collider>();
+        for (int i = 0; i < colliders.Length; i++)
         {
-            Collider collider = componentsInChildren[i];
+            Collider collider = colliders[i];
             collider.enabled = false;
         }
         if(DLCManager.instance && DLCManager.instance.isDLC && !SaveGameManager.instance.drawnBelowData.completedPuzzles.Contains(this.puzzleID))
@@ -109,8 +109,8 @@ public class ChoppableRock : InteractableDestructable
             {
                 a.enabled = true;
             }
-            float num = this._hp / this.maxHealth;
-            if (num < 0.15f)
+            float hpFraction = this._hp / this.maxHealth;
+            if (hpFraction < 0.15f)
             {
                 this._hp = 0f;
             }
