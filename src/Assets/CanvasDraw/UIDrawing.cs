@@ -99,7 +99,7 @@ public class UIDrawing : Drawing
             }
             
             FindExtents();
-            if (distortion || (int)drawingData.type == 0)
+            if (distortion || drawingData.type == DrawingType.Stickman)
                 MatchBounds(true);
             if (distortion)
             {

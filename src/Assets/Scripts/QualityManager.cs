@@ -45,13 +45,13 @@ public class QualityManager : MonoBehaviour
 
 	private void Start()
 	{
-		if ((bool)terrain)
+		if (terrain)
 		{
 			_terrainSimple = Resources.Load("Shaders/CanyonShaderSimple") as Shader;
 			_terrainNormal = Resources.Load("Shaders/CanyonShader") as Shader;
 			_terrainBeautiful = Resources.Load("Shaders/CanyonShaderBeautiful") as Shader;
 		}
-		if ((bool)fog)
+		if (fog)
 		{
 			_fogSimple = Resources.Load("Shaders/FogShaderSimple") as Shader;
 			_fogNormal = Resources.Load("Shaders/FogShader") as Shader;
@@ -102,7 +102,7 @@ public class QualityManager : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)_fps && ((_fps.FPS < _lowFPS && quality != 0) || (_fps.FPS > _highFPS && quality != QualityLevel.Beautiful)))
+		if (_fps && ((_fps.FPS < _lowFPS && quality != QualityLevel.Simple) || (_fps.FPS > _highFPS && quality != QualityLevel.Beautiful)))
 		{
 			_fpsTimer -= Time.deltaTime;
 			if (_fpsTimer <= 0f)
@@ -142,38 +142,38 @@ public class QualityManager : MonoBehaviour
 
 	public void SetShaders()
 	{
-		if ((bool)Liquids.instance)
+		if (Liquids.instance)
 		{
 			Liquids.instance.SetGraphicsQuality(quality);
 		}
 		switch (quality)
 		{
 		case QualityLevel.Simple:
-			if ((bool)terrain)
+			if (terrain)
 			{
 				terrain.material.shader = _terrainSimple;
 			}
-			if ((bool)fog)
+			if (fog)
 			{
 				fog.material.shader = _fogSimple;
 			}
 			break;
 		default:
-			if ((bool)terrain)
+			if (terrain)
 			{
 				terrain.material.shader = _terrainNormal;
 			}
-			if ((bool)fog)
+			if (fog)
 			{
 				fog.material.shader = _fogNormal;
 			}
 			break;
 		case QualityLevel.Beautiful:
-			if ((bool)terrain)
+			if (terrain)
 			{
 				terrain.material.shader = _terrainBeautiful;
 			}
-			if ((bool)fog)
+			if (fog)
 			{
 				fog.material.shader = _fogNormal;
 			}
@@ -183,7 +183,7 @@ public class QualityManager : MonoBehaviour
 
 	public void CorrectButtons()
 	{
-		if ((bool)graphicsLeft && (bool)graphicsRight && (bool)text)
+		if (graphicsLeft && graphicsRight && text)
 		{
 			graphicsRight.isEnabled = graphicsLevel < GraphicsLevel.High;
 			graphicsLeft.isEnabled = graphicsLevel > 0;

@@ -20,10 +20,10 @@ public class RespawnManager : MonoBehaviour
 
 	public void Respawn()
 	{
-		if ((bool)activeCheckpoint)
+		if (activeCheckpoint)
 		{
 			Player.instance.Respawn(activeCheckpoint.transform.position + _spawnOffset);
-			if ((bool)activeCheckpoint.levelReload)
+			if (activeCheckpoint.levelReload)
 			{
 				activeCheckpoint.levelReload.LoadLevel();
 			}

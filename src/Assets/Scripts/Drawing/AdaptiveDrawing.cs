@@ -15,7 +15,7 @@ public class AdaptiveDrawing : Drawing {
 
     public override void Awake () {
         base.Awake();
-        _layerMask = (LayerMask)LayerMaskConstants.Terrain;
+        _layerMask = LayerMaskConstants.Terrain;
     }
 
     public override void Start () {

@@ -512,7 +512,7 @@ public class WireDrawing: WorldDrawing
 		RaycastHit hit;
 		if (Physics.Raycast(mainCamera.ScreenPointToRay(Input.mousePosition), out hit, 10000f , _layerMask))
 		{
-			if (1 << hit.collider.gameObject.layer == LayerMaskConstants.NoDraw) return false;
+			if (hit.collider.gameObject.layer == LayerConstants.NoDraw) return false;
 			if (Liquids.instance && Liquids.instance.IsInk(hit.point, 0.5f)) return false;
 
 			_inputPoint = hit.point;
