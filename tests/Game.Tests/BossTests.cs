@@ -403,7 +403,12 @@ public class BossTests : GameTest
 		Headless.Step();
 		Assert.Equal(StickmanVariant.Scared, farmer.currentVariant);
 		Assert.False(bushling);
-		Headless.StepSeconds(9f);
+		float seconds = 0.2f;
+		for (; fence.collider.enabled; seconds += Headless.FrameTime)
+			Headless.Step();
+		Headless.StepSeconds(0.2f);
+		Assert.True(fence.fences[0]);
+		Headless.StepSeconds(9f - seconds);
 		Assert.Equal(22f, snake.transform.position.x, 0);
 		Assert.Equal(6f, snake.snakeBody.transform.position.z, 0);
 		Assert.False(rocks.rocks[0]);

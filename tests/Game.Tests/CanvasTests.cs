@@ -16,9 +16,10 @@ public class CanvasTests : GameTest
 
 	// The level's managers and HUD (SceneParts), a letterbox, the canvas camera and the canvas collider it looks at, and the
 	// HUD's canvas UI (headers, tool sprites and guides, colour wheel, thickness buttons) and name drop-down, wired as the inspector holds them.
-	void Scene(bool intro = false)
+	void Scene(bool intro = false, string language = "English", bool drawingHeaderSet = true)
 	{
 		SceneParts.Managers();
+		Localization.language = language;
 		manager = DrawingManager.instance;
 		manager.intro = intro;
 		var hud = SceneParts.Hud().gameObject;
@@ -36,7 +37,9 @@ public class CanvasTests : GameTest
 			canvasUI = ui.AddComponent<UICanvasDraw>();
 			canvasUI.headerDraw = Child<UILabel>(ui, "Draw");
 			canvasUI.headerA = Child<UILabel>(ui, "A");
-			canvasUI.headerDrawing = Child<UILabel>(ui, "Drawing");
+			var drawingHeader = Child<UILabel>(ui, "Drawing");
+			if (drawingHeaderSet)
+				canvasUI.headerDrawing = drawingHeader;
 			canvasUI.keySprite = Child<UISprite>(ui, "Key");
 			canvasUI.pickaxeSprite = Child<UISprite>(ui, "Pickaxe");
 			canvasUI.swordSprite = Child<UISprite>(ui, "Sword");
@@ -128,6 +131,17 @@ public class CanvasTests : GameTest
 		Assert.Equal(-0.641f, line.points[0].x, 3);
 		Assert.Equal(-0.427f, line.points[0].y, 3);
 		Assert.Equal(0.214f, line.points.Last().y, 3);
+	}
+
+	[Fact]
+	public void J23_in_another_language_the_canvas_finds_its_unset_drawing_header_and_shows_the_short_header()
+	{
+		Scene(language: "Chinese", drawingHeaderSet: false);
+		Assert.Equal("", canvasUI.headerDrawing.text);
+		manager.DrawingForNewPencil(DrawingType.Stickman);
+		Headless.StepSeconds(1.1f);
+		Assert.Equal(Localization.Get("DrawStickman"), canvasUI.headerDraw.text);
+		Assert.Equal("", canvasUI.headerA.text);
 	}
 
 	[Fact]

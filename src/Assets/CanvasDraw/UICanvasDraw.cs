@@ -52,13 +52,13 @@ public class UICanvasDraw : MonoBehaviour
 		
 		_useFullHeader = Localization.language == "English";
 
+		if (!headerDrawing)
+		{
+			headerDrawing = GameObject.Find("Drawing").GetComponent<UILabel>();
+		}
+
 		if (_useFullHeader)
 		{
-			if (!headerDrawing)
-			{
-				headerDrawing = GameObject.Find("Drawing").GetComponent<UILabel>();
-			}
-			
 			headerDraw.text = Localization.Get("CanvasDraw");
 			headerA.text = Localization.Get("CanvasA");
 		}

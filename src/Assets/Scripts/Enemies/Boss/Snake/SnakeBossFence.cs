@@ -10,7 +10,7 @@ public class SnakeBossFence : MonoBehaviour
 
 
     private float _timerDestroy;
-	private float _timeDuringDestroy;
+	private float _timeDuringDestroy = 0.25f;
 	private bool _fenceDestroyed;
 
     void Start()
